@@ -1,0 +1,9 @@
+namespace WelmeVex.Platform.Common
+{
+    public class BaseBiz
+    {
+        public BaseBiz()
+        {
+        }
+    }
+}

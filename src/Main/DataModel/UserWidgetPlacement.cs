@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+
+namespace WelmeVex.Platform.Main.DataModel
+{
+    /// <summary>
+    /// 사용자 위젯 배치
+    /// </summary>
+    public class UserWidgetPlacement
+    {
+        /// <summary>
+        /// 배치 번호
+        /// </summary>
+        public int PlaceNo { get; set; }
+        /// <summary>
+        /// 수정자 번호
+        /// </summary>
+        public int ModUserNo { get; set; }
+        /// <summary>
+        /// 수정 일자
+        /// </summary>
+        public DateTime ModDate { get; set; }
+        /// <summary>
+        /// 보드 번호
+        /// </summary>
+        public int BoardNo { get; set; }
+        /// <summary>
+        /// 유형 번호
+        /// </summary>
+        public int TypeNo { get; set; }
+        /// <summary>
+        /// 위젯 데이터
+        /// </summary>
+        public Dictionary<string, object> WidgetData { get; set; }
+        /// <summary>
+        /// 왼쪽
+        /// </summary>
+        public int Left { get; set; }
+        /// <summary>
+        /// 위쪽
+        /// </summary>
+        public int Top { get; set; }
+        /// <summary>
+        /// 너비
+        /// </summary>
+        public int Width { get; set; }
+        /// <summary>
+        /// 높이
+        /// </summary>
+        public int Height { get; set; }
+        /// <summary>
+        /// 계층 순서
+        /// </summary>
+        public int ZIndex { get; set; }
+    }
+}
