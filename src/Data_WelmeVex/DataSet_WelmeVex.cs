@@ -11,6 +11,7 @@ namespace WelmeVex.Platform.Data_WelmeVex
     public class DataColumnCollection_WelmeVex : List<DataColumn_WelmeVex>
     {
         public DataTable_WelmeVex Table { get; set; }
+        public List<DataColumn_WelmeVex> dataColumns { get { return this; } }
         public new DataColumn_WelmeVex this[string columnName]
         {
             get
@@ -130,6 +131,7 @@ namespace WelmeVex.Platform.Data_WelmeVex
     public class DataRowCollection_WelmeVex : List<DataRow_WelmeVex>
     {
         public DataTable_WelmeVex Table { get; set; }
+        public List<DataRow_WelmeVex> dataRows { get { return this; } }
 
         public new void Add(DataRow_WelmeVex row)
         {

@@ -539,5 +539,22 @@ namespace WelmeVex.Platform.Logging
                 //에러로그가 개발되는 로직에서는 에러 무시.
             }
         }
+    
+
+        /// <summary>
+        /// Writes to Log/Info in the same format as ExceptionLog(message, directoryName).
+        /// </summary>
+        public static void InfoLog(string message)
+        {
+            ExceptionLog(message, "Info");
+        }
+
+        /// <summary>
+        /// Writes the caller's text to Log/Exception.
+        /// </summary>
+        public static void ExceptionLog(string message)
+        {
+            ExceptionLog(message, "Exception");
+        }
     }
 }

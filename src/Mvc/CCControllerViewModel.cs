@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Http;
 
 using WelmeVex.Platform.Authentication;
 using WelmeVex.Platform.Common;
-using WelmeVex.Platform.Formatting;
 using WelmeVex.Platform.Mvc.HtmlControls;
 
 namespace WelmeVex.Platform.Mvc
@@ -15,6 +14,11 @@ namespace WelmeVex.Platform.Mvc
     /// </summary>
     public class CCControllerViewModel
     {
+        /// <summary>
+        /// HttpContext.Items key under which the controller leaves this model for the tag helpers.
+        /// </summary>
+        public const string ViewContextKey = "_welmevex_platform_view_model_";
+
         public UserInfoHelper UserInfoHelper { get; private set; }
 
         public StringHelper StringHelper { get; private set; }

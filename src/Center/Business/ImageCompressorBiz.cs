@@ -1,7 +1,7 @@
 using System;
 using System.Text;
+using WelmeVex.Platform.Logging;
 
-using CorePush.Utils;
 
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Jpeg;

@@ -1,7 +1,6 @@
 using WelmeVex.Platform.Center.DataAccess;
 using WelmeVex.Platform.Common;
 using WelmeVex.Platform.Configuration;
-using WelmeVex.Platform.Localization;
 using WelmeVex.Platform.Logging;
 
 using Microsoft.AspNetCore.Mvc.Rendering;

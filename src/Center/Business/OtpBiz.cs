@@ -1,8 +1,6 @@
 using WelmeVex.Platform.Center.DataAccess;
 using WelmeVex.Platform.Center.DataModel;
 using WelmeVex.Platform.Common;
-using WelmeVex.Platform.Localization;
-using WelmeVex.Platform.Security;
 
 using Microsoft.AspNetCore.Mvc.Rendering;
 

@@ -1,7 +1,6 @@
 using WelmeVex.Platform.Center.DataAccess;
 using WelmeVex.Platform.Center.DataModel;
 using WelmeVex.Platform.Common;
-using WelmeVex.Platform.Security;
 
 using System.Collections.Generic;
 using System.Data;

@@ -2,7 +2,6 @@ using WelmeVex.Platform.Center.DataAccess;
 using WelmeVex.Platform.Configuration;
 using WelmeVex.Platform.Common;
 using WelmeVex.Platform.Logging;
-using WelmeVex.Platform.Security;
 
 using Microsoft.AspNetCore.Html;
 

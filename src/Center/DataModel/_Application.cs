@@ -14,7 +14,7 @@ namespace WelmeVex.Platform.Center.DataModel
         /// <summary>
         /// Option is untyped, so its shape is up to the caller.
         /// </summary>
-        public Object Option { get; set; }
+        public dynamic Option { get; set; }
 
 
 

@@ -1,8 +1,5 @@
 using WelmeVex.Platform.Common;
-using WelmeVex.Platform.DBAccess;
 using WelmeVex.Platform.Mvc.HtmlControls;
-using WelmeVex.Platform.Security;
-using WelmeVex.Platform.Serialize;
 using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -12,6 +12,7 @@ using WelmeVex.Platform.Logging;
 using WelmeVex.Platform.Organization.Business;
 using WelmeVex.Platform.Organization.DataModel;
 using WelmeVex.Platform.Repository;
+using User = WelmeVex.Platform.Organization.DataModel.User;
 using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Razor.TagHelpers;
 

@@ -5,7 +5,6 @@ using System.Text.Encodings.Web;
 using System.Threading.Tasks;
 using WelmeVex.Platform.Center.Business;
 using WelmeVex.Platform.Common;
-using WelmeVex.Platform.Mvc.CCFramework;
 using WelmeVex.Platform.Mvc.HtmlControls;
 using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc.Rendering;

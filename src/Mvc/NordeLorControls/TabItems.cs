@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace WelmeVex.Platform.Mvc.NordeLorControls
 {
     public class TabItems : List<TabItem>

@@ -6,6 +6,9 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.AspNetCore.Razor.TagHelpers;
 using System.Text.Encodings.Web;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 
 namespace WelmeVex.Platform.Mvc.NordeLorControls
 {

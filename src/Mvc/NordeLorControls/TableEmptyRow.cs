@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.AspNetCore.Razor.TagHelpers;
 using WelmeVex.Platform.Common;
 using WelmeVex.Platform.Data;
-using WelmeVex.Platform.Services.Data;
 using WelmeVex.Platform.Mvc.HtmlControls;
 
 namespace WelmeVex.Platform.Mvc.NordeLorControls

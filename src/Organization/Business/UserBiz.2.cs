@@ -11,10 +11,8 @@ using WelmeVex.Platform.Repository;
 
 namespace WelmeVex.Platform.Organization.Business
 {
-    public class UserBiz : Common.BaseBiz
+    public partial class UserBiz : Common.BaseBiz
     {
-        private Authentication.UserInfoHelper mUserInfoHelper;
-
         /// <summary>
         /// 사용자 선택시 사용
         /// </summary>

@@ -15,14 +15,8 @@ namespace WelmeVex.Platform.Organization.Business
     /// Builds user lists for the organization search screens. Texts are localized from the current
     /// user's language, and former staff are always placed after active staff.
     /// </summary>
-    public class UserBiz : BaseBiz
+    public partial class UserBiz : BaseBiz
     {
-        /// <summary>
-        /// Supplies the viewer's language code and is passed to the configuration reader. It must
-        /// be set before either method runs, because both dereference it.
-        /// </summary>
-        private UserInfoHelper mUserInfoHelper;
-
         /// <summary>
         /// 조직도에서 조회용 사용자 목록을 읽어 리턴한다.
         /// </summary>

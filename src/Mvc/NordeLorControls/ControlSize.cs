@@ -1,0 +1,10 @@
+namespace WelmeVex.Platform.Mvc.NordeLorControls
+{
+    public enum ControlSize
+    {
+        None,
+        Small,
+        Medium,
+        Big
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelmeVex.Platform.Mvc.NordeLorControls
+{
+    public enum ControlTextWeight
+    {
+        None,
+        Normal,
+        Bold
+    }
+}

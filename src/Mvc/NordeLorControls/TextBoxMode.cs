@@ -1,0 +1,10 @@
+namespace WelmeVex.Platform.Mvc.NordeLorControls
+{
+    public enum TextBoxMode
+    {
+        None,
+        SingleLine,
+        MultiLine,
+        Password
+    }
+}
