@@ -93,7 +93,9 @@ namespace WelmeVex.Platform.Authentication
                 var UI = kv["ckey2"];
                 var FK = kv["ckey3"];
                 var SI = kv["ckey4"];
-                var ED = kv["ckey5"];
+                // The employee number is empty for a user signed in without one, and a cookie of
+                // empty value does not come back in the request's cookies.
+                var ED = kv["ckey5"] ?? "";
                 if (DT == null || UN == null || UI == null || FK == null || SI == null || ED == null)
                 {
                     DeviceType = "";

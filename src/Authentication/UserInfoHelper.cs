@@ -931,7 +931,7 @@ namespace WelmeVex.Platform.Authentication
         public void SetUserNo(int userNo)
         {
             UserNo = userNo;
-            CookieHelper.SetCookie_UserNo(Encryption.AesEncrypt(AppSettings.EncryptionKey, UserNo.ToString()));
+            CookieHelper.SetCookie_UserNo(Encryption.AesEncrypt(SessionID, UserNo.ToString()));
         }
 
         public void SetVirtualUserNo(int userNo)

@@ -15,8 +15,8 @@ namespace WelmeVex.Platform.Common
             return new Dictionary<string, QuickFunctionInfo>(QuickFunctions);
         }
         /// <summary>
-        /// Returns quietly when the project has no QuickFunctions.xml. The parsed document is not
-        /// added to QuickFunctions.
+        /// Returns quietly when the project has no QuickFunctions.xml. Each QuickFunction element
+        /// of the file is added to QuickFunctions under its FunctionId, replacing an earlier entry.
         /// </summary>
         public static void Load(int applicationNo, string projectCode)
         {
@@ -29,6 +29,18 @@ namespace WelmeVex.Platform.Common
             using (System.IO.FileStream fileStream = System.IO.File.Open(configFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 doc.Load(fileStream);
+            }
+            foreach (XmlElement element in doc.GetElementsByTagName("QuickFunction"))
+            {
+                Dictionary<string, string> names = new Dictionary<string, string>();
+                foreach (XmlElement name in element.GetElementsByTagName("Name"))
+                {
+                    names[name.GetAttribute("Language")] = name.InnerText;
+                }
+                int.TryParse(element.GetAttribute("PopupWidth"), out int popupWidth);
+                int.TryParse(element.GetAttribute("PopupHeight"), out int popupHeight);
+                QuickFunctions[element.GetAttribute("FunctionId")] = new QuickFunctionInfo(applicationNo, projectCode, element.GetAttribute("FunctionId"), element.GetAttribute("IconUrl"), names,
+                    element.GetAttribute("Description"), element.GetAttribute("Url"), element.GetAttribute("IsPopup") == "true", popupWidth, popupHeight);
             }
         }
     }

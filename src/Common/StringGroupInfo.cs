@@ -61,10 +61,10 @@ namespace WelmeVex.Platform.Common
                 }
                 else
                 {
-                    // When the file is not on disk, the same relative path from "UI" onward is
+                    // When the file is not on disk, the same relative path from "Areas" onward is
                     // fetched over HTTP from the current request's host, so this branch needs a
                     // live HTTP context.
-                    string url = string.Format("{0}://{1}/{2}", HttpContextHelper.HttpContext.Request.Scheme, HttpContextHelper.HttpContext.Request.Host, filePath.Substring(filePath.IndexOf("UI")).Replace(System.IO.Path.DirectorySeparatorChar, '/'));
+                    string url = string.Format("{0}://{1}/{2}", HttpContextHelper.HttpContext.Request.Scheme, HttpContextHelper.HttpContext.Request.Host, filePath.Substring(filePath.IndexOf("Areas")).Replace(System.IO.Path.DirectorySeparatorChar, '/'));
 
                     xml.LoadXml(new WebClient().DownloadString(url));
                 }

@@ -20,6 +20,10 @@ namespace WelmeVex.Platform.Configuration
         public static string NotificationType { get; private set; } // 알림 보내기 방식 (InnerCrewNotification : WelmeVex Notification Service, CrewNotification : 복스 방식, MSMQ : 마이크로소프트 방식)
         public static string CrewNotificationServerIP { get; private set; } // CrewNotification IP
         public static int CrewNotificationServerPort { get; private set; } // CrewNotification Port
+        public static string FCM_URL { get; private set; } = "https://fcm.googleapis.com/fcm/send"; // Google FCM 푸시 URL
+        public static string GCM_URL { get; private set; } = "https://gcm-http.googleapis.com/gcm/send"; // Google GCM 푸시 URL
+        public static string APNS_Gateway_Host { get; private set; } = "gateway.push.apple.com"; // Apple 푸시 게이트웨이 호스트
+        public static int APNS_Gateway_Port { get; private set; } = 2195; // Apple 푸시 게이트웨이 포트
         public static string GroupwareDomain { get; private set; } = ""; // 그룹웨어 수신 정보 (테스트 사용)
         public static string CrewChatDomain { get; private set; } = ""; // 크루챗 수신 정보 (테스트 사용)
         public static string SYNAPViewerDirectory { get; private set; } // SYNAPViewerDirectory
@@ -79,6 +83,7 @@ namespace WelmeVex.Platform.Configuration
         public static string OpenAIKey { get; private set; } = "";
         public static string ChatGPTAPIKey { get; private set; } = "";
         public static string ChatGPTModel { get; private set; } = "";
+        public static string OpenAIEndpoint { get; private set; } = "https://api.openai.com/v1"; // OpenAI API 주소
 
         /// <summary>
         /// Reads every AppSettings key from the given configuration. Each key sits in its own try
@@ -89,6 +94,7 @@ namespace WelmeVex.Platform.Configuration
         {
             try { OpenAIModel = configuration["AppSettings:OpenAIModel"] == null ? "" : configuration["AppSettings:OpenAIModel"]; } catch (Exception e) { } // OpenAI 모델
             try { OpenAIKey = configuration["AppSettings:OpenAIKey"] == null ? "" : configuration["AppSettings:OpenAIKey"]; } catch (Exception e) { } // OpenAI KEY 
+            try { OpenAIEndpoint = configuration["AppSettings:OpenAIEndpoint"] ?? "https://api.openai.com/v1"; } catch (Exception e) { } // OpenAI API 주소
             // A missing key defaults to true, but a present value that bool.Parse rejects (for
             // example "yes") throws, and the property keeps its prior value, which is false on
             // first load.
@@ -112,6 +118,10 @@ namespace WelmeVex.Platform.Configuration
             try { NotificationType = configuration["AppSettings:NotificationType"] == null ? "InnerCrewNotification" : configuration["AppSettings:NotificationType"]; } catch (Exception e) { } // 알림 서비스 프로그램 발송처리 옵션 (InnerCrewNotification : 크루클라우드 발송처리, CrewNotification : 복스 방식, MSMQ : 마이크로소프트 방식)
             try { CrewNotificationServerIP = configuration["AppSettings:CrewNotificationServerIP"]; } catch (Exception e) { } // 스탬프, 통보, 알림 서비스 프로그램 서버 주소
             try { CrewNotificationServerPort = int.Parse(configuration["AppSettings:CrewNotificationServerPort"]); } catch (Exception e) { } // 스탬프, 통보, 알림 서비스 프로그램 서버 포트
+            try { FCM_URL = configuration["AppSettings:FCM_URL"] ?? "https://fcm.googleapis.com/fcm/send"; } catch (Exception e) { } // Google FCM 푸시 URL
+            try { GCM_URL = configuration["AppSettings:GCM_URL"] ?? "https://gcm-http.googleapis.com/gcm/send"; } catch (Exception e) { } // Google GCM 푸시 URL
+            try { APNS_Gateway_Host = configuration["AppSettings:APNS_Gateway_Host"] ?? "gateway.push.apple.com"; } catch (Exception e) { } // Apple 푸시 게이트웨이 호스트
+            try { APNS_Gateway_Port = configuration["AppSettings:APNS_Gateway_Port"] == null ? 2195 : int.Parse(configuration["AppSettings:APNS_Gateway_Port"]); } catch (Exception e) { } // Apple 푸시 게이트웨이 포트
             try { SYNAPViewerDirectory = configuration["AppSettings:SYNAPViewerDirectory"] == null ? "" : configuration["AppSettings:SYNAPViewerDirectory"]; } catch (Exception e) { } // SYNAPViewerDirectory
             try { SYNAPViewerUrl = configuration["AppSettings:SYNAPViewerUrl"] == null ? "" : configuration["AppSettings:SYNAPViewerUrl"]; } catch (Exception e) { } // SYNAPViewerDirectory URL
             // Unlike the null-checked keys, a missing Company sets the property to null and

@@ -413,6 +413,12 @@ namespace WelmeVex.Platform.Data_WelmeVex
             }
 
             int sourceIndex = originIndex;
+            // Moving right inserts one slot further, because removing the original then shifts it
+            // back to newIndex. Example: moving index 0 to 2 inserts at 3, then removes at 0.
+            if (newIndex > originIndex)
+            {
+                newIndex++;
+            }
             this.Columns.Insert(newIndex, column);
             // Inserting at or before the old slot shifts the original one place right. Example:
             // moving index 3 to 1 inserts at 1, then removes at 4.

@@ -260,14 +260,14 @@ namespace WelmeVex.Platform.Data_WelmeVex
                 // is created on first use within a request.
                 System.Collections.Generic.IDictionary<object, object> httpContextItems = HttpContextHelper.HttpContext.Items;
                 List<SqlHelper_WelmeVex> sqlHelpers;
-                if (httpContextItems.ContainsKey("_welmevex_platform_sql_helper_list_"))
+                if (httpContextItems.ContainsKey("_welmevex_platform_sql_helper_welmevex_list_"))
                 {
-                    sqlHelpers = (List<SqlHelper_WelmeVex>)httpContextItems["_welmevex_platform_sql_helper_list_"];
+                    sqlHelpers = (List<SqlHelper_WelmeVex>)httpContextItems["_welmevex_platform_sql_helper_welmevex_list_"];
                 }
                 else
                 {
                     sqlHelpers = new List<SqlHelper_WelmeVex>();
-                    httpContextItems["_welmevex_platform_sql_helper_list_"] = sqlHelpers;
+                    httpContextItems["_welmevex_platform_sql_helper_welmevex_list_"] = sqlHelpers;
                 }
                 // The helper is added only after its connection opened. If opening fails, control
                 // jumps to the catch block and the helper is not registered.

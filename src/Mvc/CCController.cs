@@ -888,7 +888,8 @@ namespace WelmeVex.Platform.Mvc
 		/// <summary>
 		/// The type is read from the Inherits attribute of the first &lt;cshtml .../&gt; tag in the
 		/// file and cached per view path, so the file is read once per path. Without an attribute,
-		/// the base UserControl is used. The type is looked up in the entry assembly only.
+		/// the base UserControl is used. The type is looked up in the entry assembly, then in this
+		/// library.
 		/// </summary>
 		public DotNetControls.UserControl LoadControl(string viewPath)
 		{
@@ -909,7 +910,7 @@ namespace WelmeVex.Platform.Mvc
 				var entryAssembly = Assembly.GetEntryAssembly();
 
 				cshtmlInformation.Inherits = inherits;
-				cshtmlInformation.InheritsType = entryAssembly.GetType(inherits);
+				cshtmlInformation.InheritsType = entryAssembly.GetType(inherits) ?? typeof(DotNetControls.UserControl).Assembly.GetType(inherits);
 
 				CSHtmlInformationCaching.SetCSHtmlInformation(viewPath, cshtmlInformation);
 			}

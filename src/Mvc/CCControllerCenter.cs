@@ -749,6 +749,7 @@ namespace WelmeVex.Platform.Mvc
             else if (controlTypeInfo.IsSubclassOf(typeof(UserControl)))
             {
                 var userControl = AllOfUserControls[controlID] = (UserControl)control;
+                userControl.PageCenter = this;
                 userControl.InitUserControl();
                 userControl.FindControls();
             }
@@ -771,6 +772,7 @@ namespace WelmeVex.Platform.Mvc
 
             AllOfUserControls[Guid.NewGuid().ToString("N")] = control;
             control.ViewPath = viewPath;
+            control.PageCenter = this;
             control.InitUserControl();
             control.FindControls();
             return control;
@@ -803,7 +805,7 @@ namespace WelmeVex.Platform.Mvc
 
                 Assembly assembly = Assembly.GetEntryAssembly();
                 cshtmlInformation.Inherits = str_Inherits;
-                cshtmlInformation.InheritsType = assembly.GetType(str_Inherits);
+                cshtmlInformation.InheritsType = assembly.GetType(str_Inherits) ?? typeof(UserControl).Assembly.GetType(str_Inherits);
 
                 CSHtmlInformationCaching.SetCSHtmlInformation(viewPath, cshtmlInformation);
             }

@@ -45,6 +45,7 @@ namespace WelmeVex.Platform.Utility
 
             public Task ExecuteAsync(ActionContext context, FileCallbackResult result)
             {
+                SetHeadersAndLog(context, result, null, result.EnableRangeProcessing);
                 return result._callback(context.HttpContext.Response.Body, context);
             }
         }

@@ -34,14 +34,14 @@ namespace WelmeVex.Platform.Utility
                     MimeTypeList.Add(".html", "text/html");
                     MimeTypeList.Add(".rtf", "application/rtf");
                     MimeTypeList.Add(".txt", "text/plain");
-                    MimeTypeList.Add("bmp", "image/bmp");
-                    MimeTypeList.Add("jpeg", "image/jpeg");
-                    MimeTypeList.Add("jpg", "image/jpeg");
-                    MimeTypeList.Add("png", "image/png");
-                    MimeTypeList.Add("gif", "image/gif");
-                    MimeTypeList.Add("pcx", "image/x-pcx");
-                    MimeTypeList.Add("tiff", "image/x-tiff");
-                    MimeTypeList.Add("tif", "image/x-tiff");
+                    MimeTypeList.Add(".bmp", "image/bmp");
+                    MimeTypeList.Add(".jpeg", "image/jpeg");
+                    MimeTypeList.Add(".jpg", "image/jpeg");
+                    MimeTypeList.Add(".png", "image/png");
+                    MimeTypeList.Add(".gif", "image/gif");
+                    MimeTypeList.Add(".pcx", "image/x-pcx");
+                    MimeTypeList.Add(".tiff", "image/x-tiff");
+                    MimeTypeList.Add(".tif", "image/x-tiff");
                 }
 
                 WaitEvent.Set();

@@ -654,10 +654,9 @@ namespace WelmeVex.Platform.Center.Business
 
                 #region "CrewNotification 서비스 서버에 전송한다."
 
-                // The length prefixes use string.Length, which counts UTF-16 characters, while the
-                // bodies are UTF-8 bytes. For non-ASCII text the two differ. BitConverter writes
-                // each int as 4 bytes in machine byte order.
-                byte[] msg_Length = BitConverter.GetBytes(json.Length);
+                // The length prefixes count the UTF-8 bytes that are sent. BitConverter writes each
+                // int as 4 bytes in machine byte order.
+                byte[] msg_Length = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(json));
 
                 // Message type 100 marks an Android message on this wire; the iOS sender uses 200.
                 byte[] msg_Type = BitConverter.GetBytes(100);
@@ -666,11 +665,11 @@ namespace WelmeVex.Platform.Center.Business
 
                 byte[] msg_RegID = Encoding.UTF8.GetBytes(registrationId); ;
 
-                byte[] msg_RegIDLength = BitConverter.GetBytes(registrationId.Length);
+                byte[] msg_RegIDLength = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(registrationId));
 
                 byte[] msg_Prj = Encoding.UTF8.GetBytes(projectId);
 
-                byte[] msg_PrjLength = BitConverter.GetBytes(projectId.Length);
+                byte[] msg_PrjLength = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(projectId));
 
                 byte[] msg_Not = Encoding.UTF8.GetBytes(string.Empty);
 
@@ -1040,17 +1039,17 @@ namespace WelmeVex.Platform.Center.Business
                 #region CrewNotification 서비스 서버에 전송한다.
                 socket.Connect(AppSettings.CrewNotificationServerIP, AppSettings.CrewNotificationServerPort);
                 string regId = string.Empty;
-                byte[] msg_Length = BitConverter.GetBytes(json.Length);
+                byte[] msg_Length = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(json));
                 // Type 200 marks an iOS message. The field order is length, type, device token,
                 // reg-id, application, then the body, with each string after its own 4-byte
                 // length.
                 byte[] msg_Typ = BitConverter.GetBytes(200);
                 byte[] msg_Device = Encoding.UTF8.GetBytes(deviceToken);
-                byte[] msg_DeviceLen = BitConverter.GetBytes(deviceToken.Length);
+                byte[] msg_DeviceLen = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(deviceToken));
                 byte[] msg_Reg = Encoding.UTF8.GetBytes(regId);
-                byte[] msg_RegLen = BitConverter.GetBytes(regId.Length);
+                byte[] msg_RegLen = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(regId));
                 byte[] msg_pro = Encoding.UTF8.GetBytes(application);
-                byte[] msg_proLen = BitConverter.GetBytes(application.Length);
+                byte[] msg_proLen = BitConverter.GetBytes(Encoding.UTF8.GetByteCount(application));
                 byte[] msg_Msg = Encoding.UTF8.GetBytes(json);
 
                 byte[] msg_total = new byte[msg_Length.Length + msg_Typ.Length + msg_DeviceLen.Length + msg_Device.Length + msg_RegLen.Length + msg_Reg.Length + msg_proLen.Length + msg_pro.Length + msg_Msg.Length];
@@ -1279,7 +1278,7 @@ namespace WelmeVex.Platform.Center.Business
 
             try
             {
-                string url = "https://gcm-http.googleapis.com/gcm/send";
+                string url = AppSettings.GCM_URL;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentType = "application/json;charset=utf-8;";
@@ -1341,7 +1340,7 @@ namespace WelmeVex.Platform.Center.Business
 
             try
             {
-                string url = "https://fcm.googleapis.com/fcm/send";
+                string url = AppSettings.FCM_URL;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentType = "application/json;charset=utf-8;";
@@ -1401,7 +1400,7 @@ namespace WelmeVex.Platform.Center.Business
             try
             {
                 //동적으로 인증서 파일을 가져옴
-                string cert = FolderPaths.WebRootPath + string.Format("\\Cert\\{0}.p12", moduleName);
+                string cert = FolderPaths.WebRootPath + string.Format("/Cert/{0}.p12", moduleName);
                 //운영서버인지 개발서버인지 구분
                 PushSharp.Apple.ApnsConfiguration config = null;
 
@@ -1490,9 +1489,9 @@ namespace WelmeVex.Platform.Center.Business
         {
             try
             {
-                int port = 2195;
-                string url = "gateway.push.apple.com";
-                X509Certificate2Collection certificates = new X509Certificate2Collection(new X509Certificate2(FolderPaths.WebRootPath + string.Format("\\Cert\\{0}.p12", moduleName), "<CERT_PASSWORD>"));
+                int port = AppSettings.APNS_Gateway_Port;
+                string url = AppSettings.APNS_Gateway_Host;
+                X509Certificate2Collection certificates = new X509Certificate2Collection(new X509Certificate2(FolderPaths.WebRootPath + string.Format("/Cert/{0}.p12", moduleName), "<CERT_PASSWORD>"));
                 TcpClient host = new TcpClient(url, port);
                 SslStream secureSocket = new SslStream(host.GetStream(), false, ValidateServerCertificate, null);
 

@@ -21,7 +21,7 @@ namespace WelmeVex.Platform.Center.Business
         /// One client per OpenAIBiz instance, built from settings when the instance is created;
         /// model and key changes reach only new instances.
         /// </summary>
-        ChatClient client = new ChatClient(model: AppSettings.OpenAIModel, apiKey: AppSettings.OpenAIKey);
+        ChatClient client = new ChatClient(model: AppSettings.OpenAIModel, credential: new System.ClientModel.ApiKeyCredential(AppSettings.OpenAIKey), options: new OpenAIClientOptions { Endpoint = new Uri(AppSettings.OpenAIEndpoint) });
         private OpenAIDac cOpenAIDac = new OpenAIDac();
         /// <summary>
         /// The text goes in as an assistant message with a fixed Korean instruction as the user

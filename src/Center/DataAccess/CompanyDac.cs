@@ -461,8 +461,9 @@ namespace WelmeVex.Platform.Center.DataAccess
 			oSqlHelper.AddParamWithValue("@TimeZone", "");
 			oSqlHelper.AddParamWithValue("@Enabled", 1);
 
-			// True only when the procedure reports affected rows.
-			return oSqlHelper.ExecuteQuery() > 0;
+			// ExecuteQuery gives 0 when the call fails; a PostgreSQL function call that succeeds
+			// reports -1 rather than a row count.
+			return oSqlHelper.ExecuteQuery() != 0;
 		}
 	}
 }

@@ -294,7 +294,7 @@ namespace WelmeVex.Platform.Main.Business
             // in the "Main" repository.
             var mRepositoryHelper = new Repository.RepositoryHelper();
             var repositoryPath = mRepositoryHelper.GetRepositoryRealPath("Main");
-            var path = String.Format("{0}\\UserWidgets\\{1}", repositoryPath, placeNo);
+            var path = System.IO.Path.Combine(repositoryPath, "UserWidgets", placeNo.ToString());
 
             try
             {

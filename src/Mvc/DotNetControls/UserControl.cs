@@ -69,7 +69,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
         public void ResetHtmlContent()
         {
-            Visible = Visibility.Hidden;
+            Visible = Visibility.None;
         }
 
         #endregion
@@ -101,6 +101,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
                 // unconditionally. Without a matching registered ID they stay null, and WriteTo
                 // would then fail on Page.
                 Page = control.Page;
+                PageCenter = control.PageCenter;
                 IsPostBack = control.IsPostBack;
                 Request = control.Request;
                 Response = control.Response;
@@ -126,8 +127,10 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
                 // The page model and the items slot are swapped to this control's view model for
                 // the nested render. Tag helpers inside the child view then resolve their IDs
                 // against this control's AllOfControls, not the page's.
-                var oldModel = this.Page.ViewData.Model;
-                this.Page.ViewData.Model = this.ViewModel;
+                // A control of a CCControllerCenter page has PageCenter in place of Page.
+                Microsoft.AspNetCore.Mvc.Controller page = (Microsoft.AspNetCore.Mvc.Controller)this.Page ?? this.PageCenter;
+                var oldModel = page.ViewData.Model;
+                page.ViewData.Model = this.ViewModel;
                 HttpContextHelper.HttpContext.Items["_welmevex_platform_view_model_"] = this.ViewModel;
 
                 var fileInfo = new FileInfo(FolderPaths.AppRootPath + this.ViewPath);
@@ -136,12 +139,12 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
                 // The render is blocked on synchronously because IHtmlContent.WriteTo has no async
                 // form.
-                view.RenderAsync(new ViewContext(this.Page.ControllerContext, view, Page.ViewData, Page.TempData, stringWriter, new HtmlHelperOptions())).Wait();
+                view.RenderAsync(new ViewContext(page.ControllerContext, view, page.ViewData, page.TempData, stringWriter, new HtmlHelperOptions())).Wait();
                 writer.Write(stringWriter.GetStringBuilder().ToString());
 
                 // Both are restored only on normal completion. If the render throws, the child
                 // model stays in place for the rest of the page.
-                this.Page.ViewData.Model = oldModel;
+                page.ViewData.Model = oldModel;
                 HttpContextHelper.HttpContext.Items["_welmevex_platform_view_model_"] = oldModel;
             }
         }
@@ -252,6 +255,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
                 UserControl subControl;
                 AllOfUserControls[controlID] = subControl = (UserControl)control;
                 subControl.Page = this.Page;
+                subControl.PageCenter = this.PageCenter;
                 // InitUserControl must run before FindControls, because FindControls in a subclass
                 // relies on IsPostBack and Request being set.
                 subControl.InitUserControl();
@@ -279,6 +283,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
             control.ViewPath = viewPath;
             control.Page = this.Page;
+            control.PageCenter = this.PageCenter;
             control.InitUserControl();
             control.FindControls();
 
@@ -296,6 +301,18 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
         public void InitUserControl()
         {
+            if (this.Page == null)
+            {
+                // The same from a CCControllerCenter page.
+                this.IsPostBack = this.PageCenter.IsPostBack;
+                this.Request = this.PageCenter.Request;
+                this.Response = this.PageCenter.Response;
+                this.UserInfoHelper = this.PageCenter.UserInfoHelper;
+                this.StringHelper = this.PageCenter.StringHelper;
+                ViewModel = new CCControllerViewModel(this.UserInfoHelper, this.StringHelper, this.PageCenter.Head, this.AllOfControls, this.PageCenter.ViewModel.ViewData);
+                return;
+            }
+
             this.IsPostBack = this.Page.IsPostBack;
             this.Request = this.Page.Request;
             this.Response = this.Page.Response;

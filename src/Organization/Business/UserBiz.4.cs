@@ -463,7 +463,99 @@ namespace WelmeVex.Platform.Organization.Business
         /// </summary>
         public List<WelmeVex.Platform.Organization.DataModel.User> GetAllUsersWithBelongs_Dapper(bool alsoDisabled = false)
         {
-            return null;
+            // The data access returns null when the query failed.
+            var qResults = mUserDac.Dapper_GetAllUsersWithBelongs(alsoDisabled);
+            if (qResults == null)
+            {
+                return null;
+            }
+
+            #region 소속정보 모두 GET
+
+            // Dapper fills the memberships from their columns by name, so the department, position
+            // and duty names are the default ones. They are grouped by user in arrival order.
+            Dictionary<int, List<WelmeVex.Platform.Organization.DataModel.BelongToDepartment>> qBelongList_dic = new Dictionary<int, List<WelmeVex.Platform.Organization.DataModel.BelongToDepartment>>(); //<사용자번호, <소속정보>>
+            foreach (WelmeVex.Platform.Organization.DataModel.BelongToDepartment qBelong in qResults.IEBelongToDepartment ?? mEmptyBelongs)
+            {
+                if (!qBelongList_dic.ContainsKey(qBelong.UserNo))
+                {
+                    qBelongList_dic[qBelong.UserNo] = new List<WelmeVex.Platform.Organization.DataModel.BelongToDepartment>();
+                }
+                qBelongList_dic[qBelong.UserNo].Add(qBelong);
+            }
+            #endregion
+
+            #region 사용자 정보 GET
+
+            List<WelmeVex.Platform.Organization.DataModel.User> qList_output = new List<WelmeVex.Platform.Organization.DataModel.User>(); // 퇴사자 뒤에 오는 Results List
+            List<WelmeVex.Platform.Organization.DataModel.User> qList_disabled = new List<WelmeVex.Platform.Organization.DataModel.User>(); // 퇴사자 전용 List
+            List<int> qUserNoExist = new List<int>();
+
+            foreach (WelmeVex.Platform.Organization.DataModel.User qUser in qResults.IEUser ?? new List<WelmeVex.Platform.Organization.DataModel.User>())
+            {
+                // Only the first row of each UserNo becomes a User, as in GetAllUsersWithBelongs.
+                if (qUserNoExist.Contains(qUser.UserNo))
+                {
+                    continue;
+                }
+
+                // The "Name" column holds the default name. The shown name follows the same
+                // language rule as GetAllUsersWithBelongs.
+                qUser.Name_Default = qUser.Name;
+                if (mUserInfoHelper.LanguageCode == "KO")
+                {
+                    qUser.Name = string.IsNullOrWhiteSpace(qUser.Name_Default) ? qUser.Name_EN : qUser.Name_Default;
+                }
+                else if (mUserInfoHelper.LanguageCode == "CH")
+                {
+                    qUser.Name = string.IsNullOrWhiteSpace(qUser.Name_CH) ? qUser.Name_Default : qUser.Name_CH;
+                }
+                else if (mUserInfoHelper.LanguageCode == "JP")
+                {
+                    qUser.Name = string.IsNullOrWhiteSpace(qUser.Name_JP) ? qUser.Name_Default : qUser.Name_JP;
+                }
+                else if (mUserInfoHelper.LanguageCode == "VN")
+                {
+                    qUser.Name = string.IsNullOrWhiteSpace(qUser.Name_VN) ? qUser.Name_Default : qUser.Name_VN;
+                }
+                else
+                {
+                    qUser.Name = string.IsNullOrWhiteSpace(qUser.Name_EN) ? qUser.Name_Default : qUser.Name_EN;
+                }
+                qUser.Belongs = qBelongList_dic.ContainsKey(qUser.UserNo) ? qBelongList_dic[qUser.UserNo] : mEmptyBelongs;
+
+                if (qUser.Enabled)
+                {
+                    qList_output.Add(qUser);
+                }
+                else
+                {
+                    qList_disabled.Add(qUser);
+                }
+                qUserNoExist.Add(qUser.UserNo);
+            }
+
+            // 퇴사자들은 뒤에 나열해주기 위해 Temp List로 따로 보관했다가 마지막에 Add해준다.
+            qList_output.AddRange(qList_disabled);
+            #endregion
+
+            #region AvatarUrl 처리
+            WelmeVex.Platform.Repository.RepositoryHelper mRepositoryPath = new WelmeVex.Platform.Repository.RepositoryHelper();
+
+            foreach (WelmeVex.Platform.Organization.DataModel.User qUser in qList_output)
+            {
+                if (qUser.UserPhoto)
+                {
+                    qUser.AvatarUrl = mRepositoryPath.GetRepositoryWebPath("UserPhoto") + "/" + qUser.Photo + "?date=" + qUser.ModDate.Ticks;
+                }
+                else
+                {
+                    qUser.AvatarUrl = "/Images/Avatar.jpg";
+                }
+            }
+            #endregion
+
+            return qList_output;
         }
 
         /// <summary>

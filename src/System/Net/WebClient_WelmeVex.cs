@@ -67,7 +67,7 @@ namespace System.Net
 
                 Response.Wait();
 
-                var content = Response.Result.ToString();
+                respContent = Response.Result.Content.ReadAsStringAsync().Result;
             }
 
             return respContent;
@@ -83,9 +83,8 @@ namespace System.Net
                 response = httpClient.GetAsync(url).Result;
 
                 bool Flag = response.IsSuccessStatusCode;
+                return response.Content.ReadAsStringAsync().Result;
             }
-
-            return "";
         }
 
     }

@@ -25,7 +25,7 @@ CREATE TABLE IF NOT EXISTS Organization_Users (
     Enabled             boolean NOT NULL DEFAULT true,
     IsVirtual           boolean NOT NULL DEFAULT false,
     EmpId               text NOT NULL DEFAULT '',
-    SkinName            text NOT NULL DEFAULT ''
+    SkinName            text NULL
 );
 
 CREATE TABLE IF NOT EXISTS Organization_Departments (
@@ -82,3 +82,8 @@ CREATE TABLE IF NOT EXISTS Organization_BelongToDepartment (
 
 -- Columns added after the tables above were first created go below, as
 -- ALTER TABLE ... ADD COLUMN IF NOT EXISTS, so that an existing database takes them too.
+-- The messenger's status message and the time zone given at InsertUser/UpdateUser.
+ALTER TABLE Organization_Users ADD COLUMN IF NOT EXISTS StateMessage text NOT NULL DEFAULT '';
+ALTER TABLE Organization_Users ADD COLUMN IF NOT EXISTS TimeZone text NOT NULL DEFAULT '';
+-- A user who never saved a skin has none (IsUserSkin reads NULL as "no skin").
+ALTER TABLE Organization_Users ALTER COLUMN SkinName DROP NOT NULL, ALTER COLUMN SkinName DROP DEFAULT;
