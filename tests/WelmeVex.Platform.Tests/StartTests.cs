@@ -3,10 +3,13 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using NpgsqlTypes;
 using WelmeVex.Platform.Center.Business;
 using WelmeVex.Platform.Configuration;
 using WelmeVex.Platform.Data;
+using WelmeVex.Platform.Utility;
 using Xunit;
 
 namespace WelmeVex.Platform.Tests
@@ -53,6 +56,8 @@ namespace WelmeVex.Platform.Tests
             DataRow row = null;
             DataTable table = null;
             DataSet set = null;
+            object scalar = null, outValue = null;
+            int executed = 0;
             mFixture.InRequest(context =>
             {
                 var sqlHelper = new SqlHelper(ConnectionStrings.WelmeVex_Company);
@@ -69,6 +74,13 @@ namespace WelmeVex.Platform.Tests
                 sqlHelper.SetCommand("Test_SqlHelper_Cursors", CommandType.StoredProcedure);
                 sqlHelper.AddParamWithValue("@StartNo", 7);
                 set = sqlHelper.ExecuteForDataSet();
+
+                sqlHelper.SetCommand("Test_SqlHelper_Numbers", CommandType.StoredProcedure);
+                sqlHelper.AddParamWithValue("@StartNo", NpgsqlDbType.Integer, 9);
+                sqlHelper.AddParamWithValue("@Label", NpgsqlDbType.Text, "s");
+                scalar = sqlHelper.ExecuteForScalar();
+                outValue = sqlHelper.OutParamWithValue("@startno");
+                executed = sqlHelper.ExecuteQuery();
                 // Left open on purpose: the end of the request closes it.
             });
 
@@ -79,6 +91,24 @@ namespace WelmeVex.Platform.Tests
             Assert.Equal(2, set.Tables.Count);
             Assert.Equal(8, (int)set.Tables[0].Rows[1]["No"]);
             Assert.Equal("second", (string)set.Tables[1].Rows[0]["Name"]);
+            Assert.Equal(9, scalar);
+            Assert.Equal(9, outValue);
+            Assert.NotEqual(0, executed);
+        }
+
+        [Fact]
+        public void Connection_strings_are_decrypted_with_the_security_key_only_when_one_is_set()
+        {
+            const string key = "0123456789abcdef";
+            string plain = ConnectionStrings.WelmeVex_Company;
+            var encrypted = new ConfigurationBuilder().AddInMemoryCollection(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["ConnectionStrings:SecurityKey"] = key,
+            }).Build();
+            var unencrypted = new ConfigurationBuilder().AddInMemoryCollection(new System.Collections.Generic.Dictionary<string, string>()).Build();
+
+            Assert.Equal(plain, ConnectionStrings.ConnectionString_Security(Encryption.AesEncrypt(key, plain), encrypted));
+            Assert.Equal(plain, ConnectionStrings.ConnectionString_Security(plain, unencrypted));
         }
 
         [Fact]
