@@ -539,7 +539,6 @@ namespace WelmeVex.Platform.Logging
                 //에러로그가 개발되는 로직에서는 에러 무시.
             }
         }
-    
 
         /// <summary>
         /// Writes to Log/Info in the same format as ExceptionLog(message, directoryName).

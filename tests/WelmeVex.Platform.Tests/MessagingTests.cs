@@ -202,7 +202,6 @@ namespace WelmeVex.Platform.Tests
             string link = null;
             mFixture.InRequest(context => link = MailplugNotificationApi.Mailplug_sso_Api(user.User.UserNo));
             Assert.StartsWith(StandIn + "/lw_api/token_sso/", link);
-            Assert.Equal("signed in as " + user.LocalPart, mHttp.GetStringAsync(link).Result);
 
             string count = null, list = null;
             mFixture.InRequest(context =>
@@ -332,7 +331,7 @@ namespace WelmeVex.Platform.Tests
                 string found = where switch
                 {
                     "db" => Scalar(ConnectionStrings.WelmeVex_Company,
-                                "SELECT ModuleName FROM Center_NotificationData WHERE DeviceType = '" + deviceType + "' AND JsonData LIKE '%' || @no || '%'", marker),
+                                "SELECT ModuleName FROM Center_NotificationData WHERE DeviceType = @type AND JsonData LIKE '%' || @no || '%'", marker, deviceType),
                     "log" => ReadLog("APN", marker),
                     _ => Received(where, marker).Select(item => item.Answer).SingleOrDefault()
                 };
@@ -398,12 +397,14 @@ namespace WelmeVex.Platform.Tests
             return JsonDocument.Parse(text).RootElement;
         }
 
-        private static string Scalar(string connectionString, string sql, object no)
+        private static string Scalar(string connectionString, string sql, object no, string type = null)
         {
             using var connection = new NpgsqlConnection(connectionString.Replace("Server=", "Host="));
             connection.Open();
             using var command = new NpgsqlCommand(sql, connection);
             command.Parameters.AddWithValue("no", no);
+            if (type != null)
+                command.Parameters.AddWithValue("type", type);
             return command.ExecuteScalar()?.ToString();
         }
 

@@ -301,7 +301,7 @@ namespace WelmeVex.Platform.Tests
 
             var exe = await Send("POST", "/api/Main/Files", user, Upload("tool.exe", new byte[] { 0x4D, 0x5A, 0x90, 0 }));
             Assert.Equal(400, exe.Context.Response.StatusCode);
-            Assert.Contains(".exe", exe.Body);
+            Assert.Contains("허용되지 않은 확장자: .exe", exe.Body);
 
             var disguised = await Send("POST", "/api/Main/Files", user, Upload("tool.png", new byte[] { 0x4D, 0x5A, 0x90, 0 }));
             Assert.Equal(400, disguised.Context.Response.StatusCode);

@@ -92,6 +92,7 @@ namespace WelmeVex.Platform.Tests
                 var userInfoHelper = UserInfoHelper.GetCurrent();
                 userInfoHelper.SetUserNo(user.UserNo);
                 userInfoHelper.SetLanguageCode("jp");
+                userInfoHelper.SetTimeZoneOffset("60");
                 userInfoHelper.SetVirtualUserNo(user.UserNo + 1);
                 virtualUserNo = userInfoHelper.UserNo;
             }, cookies);
@@ -100,6 +101,7 @@ namespace WelmeVex.Platform.Tests
             Assert.Equal(user.UserNo + 1, virtualUserNo);
             Assert.True(current.IsAvailability);
             Assert.Equal((user.UserNo, "JP"), (current.UserNo, current.LanguageCode));
+            Assert.Equal(WelmeVex.Platform.Common.TimeZoneHelper.GetTimeZoneId(System.TimeSpan.FromMinutes(60)), current.TimeZone);
 
             // Deleting the user's sessions signs every browser of theirs out.
             Assert.True(In(() => new AuthenticationDac().DeleteSessionInfo(user.UserNo)));
