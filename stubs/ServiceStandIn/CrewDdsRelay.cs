@@ -2,7 +2,8 @@
 // connected clients and answers presence queries. It reads the frames NotificationBiz builds,
 // "#<length>#pc=<receivers>/<UTF-16 body>", "#<length>#mobile=<receivers>/<UTF-16 body>" and
 // "#<length>#idstatus=<ids>", and answers one CRLF-ended line:
-//   pc        "OK<code>,<receiver count>"        code 1 when there are receivers and a body, else 0
+//   pc        "OK<code>,<receiver count>"        code 1 when there are receivers and a body, and a body
+//                                                that starts with '[' is a JSON array; else 0
 //   mobile    "OK,<code>,<receiver count>"       code 1 when every receiver has a GCM_/FCM_ prefix and
 //                                                the body is JSON, or, for APNS_<app>, when the body is
 //                                                "<64 hex token>/<JSON>"; else 0
@@ -100,7 +101,7 @@ namespace ServiceStandIn
             string result;
             if (head.StartsWith("pc="))
             {
-                bool ok = receivers.Length > 0 && body.Length > 0;
+                bool ok = receivers.Length > 0 && body.Length > 0 && (!body.StartsWith("[") || Wire.IsJson(body));
                 if (ok)
                     foreach (string receiver in receivers.Where(r => !r.EndsWith("*")))
                         delivered.AddOrUpdate(receiver, 1, (key, count) => count + 1);

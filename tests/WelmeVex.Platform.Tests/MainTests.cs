@@ -301,7 +301,7 @@ namespace WelmeVex.Platform.Tests
         #region Widgets
 
         [Fact]
-        public void Widgets_of_the_catalogue_are_placed_and_a_board_set_to_the_initial_placements()
+        public void Widgets_of_the_catalogue_are_placed_and_a_board_reset_to_the_initial_placements()
         {
             var user = mFixture.CreateSignedInUser();
             string suffix = Unique();
@@ -340,11 +340,16 @@ namespace WelmeVex.Platform.Tests
                 Assert.DoesNotContain(reset, p => p.PlaceNo == placeNo);
                 Assert.Contains(reset, p => p.WidgetNo == widget.WidgetNo && p.Left == 7 && p.Top == 8 && p.ModUserNo == user.UserNo);
 
-                biz.DeleteInitialWidgetPlacement(initialNo);
-                Assert.DoesNotContain(biz.GetInitialWidgetPlacements(), initial => initial.PlaceNo == initialNo);
-                foreach (var p in reset)
-                    biz.DeleteWidgetPlacement(p.PlaceNo);
+                biz.DeleteWidgetPlacement(reset.Single().PlaceNo);
                 Assert.Empty(biz.GetWidgetPlacements(boardNo));
+
+                // With no initial placements a reset empties the board; a missing board changes nothing.
+                biz.InsertWidgetPlacement(new WidgetPlacement { ModUserNo = user.UserNo, ModDate = DateTime.Now, WidgetNo = widget.WidgetNo, BoardNo = boardNo, Left = 1, Top = 2, Width = 2, Height = 1, ZIndex = 1 });
+                biz.DeleteInitialWidgetPlacement(initialNo);
+                Assert.Empty(biz.GetInitialWidgetPlacements());
+                Assert.True(biz.SetMain_InitialWidgetPlacements_DefaultSetting(boardNo));
+                Assert.Empty(biz.GetWidgetPlacements(boardNo));
+                Assert.False(biz.SetMain_InitialWidgetPlacements_DefaultSetting(0));
             }, user.Cookies);
         }
 

@@ -1192,6 +1192,10 @@ namespace WelmeVex.Platform.Center.Business
                 {
                     notification.ID = Guid.NewGuid().ToString("N");
                 }
+                if (json.Length > 1)
+                {
+                    json.Append(",");
+                }
 
                 // The JSON is built by hand. Only Content has its double quotes escaped, so a
                 // quote or backslash in any other field makes the array invalid.

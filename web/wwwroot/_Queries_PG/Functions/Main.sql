@@ -287,8 +287,10 @@ $$;
 DROP FUNCTION IF EXISTS main_initialwidgetplacements_defaultsetting(integer);
 CREATE OR REPLACE FUNCTION main_initialwidgetplacements_defaultsetting(boardno integer)
 RETURNS integer LANGUAGE sql AS $$
-    DELETE FROM Main_WidgetPlacements p WHERE p.BoardNo = main_initialwidgetplacements_defaultsetting.boardno;
-    WITH added AS (
+    WITH removed AS (
+        DELETE FROM Main_WidgetPlacements p WHERE p.BoardNo = main_initialwidgetplacements_defaultsetting.boardno
+        RETURNING 1),
+    added AS (
         INSERT INTO Main_WidgetPlacements (ModUserNo, ModDate, WidgetNo, BoardNo, IsFixed, "Left", "Top", Width, Height, ZIndex)
         SELECT b.ModUserNo, now(), i.WidgetNo, b.BoardNo, i.IsFixed, i."Left", i."Top", i.Width, i.Height,
                row_number() OVER (ORDER BY i.PlaceNo)::integer
@@ -296,7 +298,8 @@ RETURNS integer LANGUAGE sql AS $$
         CROSS JOIN Main_DashBoards b
         WHERE b.BoardNo = main_initialwidgetplacements_defaultsetting.boardno
         RETURNING 1)
-    SELECT main_rowschanged(count(*)::integer, 'main_initialwidgetplacements_defaultsetting') FROM added;
+    SELECT main_rowschanged(((SELECT count(*) FROM removed) + (SELECT count(*) FROM added))::integer,
+                            'main_initialwidgetplacements_defaultsetting');
 $$;
 
 -- ---------------------------------------------------------------- user widgets
