@@ -283,11 +283,11 @@ RETURNS integer LANGUAGE sql AS $$
 $$;
 
 -- Replaces the board's catalogue widgets by copies of the initial placements (stacked in their
--- order; the user's own widgets stay) and returns how many were placed.
+-- order; the user's own widgets stay) and returns how many were removed and placed.
 DROP FUNCTION IF EXISTS main_initialwidgetplacements_defaultsetting(integer);
 CREATE OR REPLACE FUNCTION main_initialwidgetplacements_defaultsetting(boardno integer)
 RETURNS integer LANGUAGE sql AS $$
-    WITH removed AS (
+    WITH deleted AS (
         DELETE FROM Main_WidgetPlacements p WHERE p.BoardNo = main_initialwidgetplacements_defaultsetting.boardno
         RETURNING 1),
     added AS (
@@ -298,7 +298,7 @@ RETURNS integer LANGUAGE sql AS $$
         CROSS JOIN Main_DashBoards b
         WHERE b.BoardNo = main_initialwidgetplacements_defaultsetting.boardno
         RETURNING 1)
-    SELECT main_rowschanged(((SELECT count(*) FROM removed) + (SELECT count(*) FROM added))::integer,
+    SELECT main_rowschanged(((SELECT count(*) FROM deleted) + (SELECT count(*) FROM added))::integer,
                             'main_initialwidgetplacements_defaultsetting');
 $$;
 
