@@ -308,7 +308,10 @@ namespace WelmeVex.Platform.Authentication
             }
             catch (Exception)
             {
-                ClearCookies();
+                if (HttpContextHelper.HttpContext != null)
+                {
+                    ClearCookies();
+                }
             }
         }
 
