@@ -341,8 +341,10 @@ namespace WelmeVex.Platform.Tests
             var biz = In(() => new IPFilterBiz());
             int deny = In(() => biz.InsertIPFilter(new IPFilter(prefix + ".7", false)));
             int allow = In(() => biz.InsertIPFilter(new IPFilter(prefix + ".1-9", true)));
+            int wildcard = In(() => biz.InsertIPFilter(new IPFilter("*" + prefix.Substring(2) + ".9", false)));
             try
             {
+                Assert.True(In(() => biz.IPComparison("::1")));
                 Assert.False(In(() => biz.IPComparison(prefix + ".7")));
                 Assert.True(In(() => biz.IPComparison(prefix + ".8")));
                 Assert.Equal(prefix + ".1-9", In(() => biz.GetIPFilters()).Single(filter => filter.FilterNo == allow).ClientIP);
@@ -357,6 +359,7 @@ namespace WelmeVex.Platform.Tests
             {
                 In(() => biz.DeleteIPFilter(deny));
                 In(() => biz.DeleteIPFilter(allow));
+                In(() => biz.DeleteIPFilter(wildcard));
             }
             Assert.True(In(() => biz.IPComparison(prefix + ".7")));
             Assert.False(In(() => biz.DeleteIPFilter(allow)));
@@ -393,6 +396,13 @@ namespace WelmeVex.Platform.Tests
             Assert.True(In(() => biz.GetExclusionUserWhether(user.UserNo)));
             Assert.True(In(() => biz.DeleteExclusionUsersForIPFilter(exclusion)));
             Assert.False(In(() => biz.GetExclusionUserWhether(user.UserNo)));
+
+            exclusion = In(() => biz.InsertExclusionUsersForIPFilter(new ExclusionUserForIPFilter
+            {
+                UserNo = user.UserNo, StartDate = DateTime.Today.AddDays(-2), EndDate = DateTime.Today.AddDays(-1), Allow = true
+            }));
+            Assert.False(In(() => biz.GetExclusionUserWhether(user.UserNo)));
+            Assert.True(In(() => biz.DeleteExclusionUsersForIPFilter(exclusion)));
         }
 
         #endregion

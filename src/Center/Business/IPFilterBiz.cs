@@ -223,7 +223,7 @@ namespace WelmeVex.Platform.Center.Business {
 
                         } else {
                             // Plain parts are compared as text, so "010" does not match "10".
-                            isMatch = o == clientOctets[i];
+                            isMatch = i < clientOctets.Length && o == clientOctets[i];
                         }
 
                         if (!isMatch) {
@@ -281,7 +281,7 @@ namespace WelmeVex.Platform.Center.Business {
                             }
                         } else {
                             // Exact text comparison of the part.
-                            isMatch = o == clientOctets[i];
+                            isMatch = i < clientOctets.Length && o == clientOctets[i];
                         }
 
                         if (!isMatch) {
@@ -315,9 +315,11 @@ namespace WelmeVex.Platform.Center.Business {
             DateTime datetNow = DateTime.Now.Date;
 
             // The first entry in returned order that names the user or one of the user's
-            // departments decides, by its Allow value; the dates of the entry are not compared.
+            // departments decides, by its Allow value; entries whose dates do not cover today are skipped.
             foreach (var u in ExclusionUsers) {
-                if (u.UserNo == userNo) {
+                if (u.StartDate.Date > datetNow || u.EndDate.Date < datetNow) {
+                    continue;
+                } else if (u.UserNo == userNo) {
                     return u.Allow;
                 } else if (DepartNos.Contains(u.DepartNo)) {
                     return u.Allow;
