@@ -347,7 +347,7 @@ namespace WelmeVex.Platform.Tests
 
         private static string ReadLog(string tag, string marker)
         {
-            string path = string.Format("{0}/Log/Notification/{1}_{2:yyyyMMdd}.txt", FolderPaths.WebRootPath, tag, DateTime.Now);
+            string path = string.Format("{0}/../Log/Notification/{1}_{2:yyyyMMdd}.txt", FolderPaths.WebRootPath, tag, DateTime.Now);
             if (!File.Exists(path))
                 return null;
             using var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);

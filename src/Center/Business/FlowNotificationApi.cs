@@ -221,7 +221,7 @@ namespace WelmeVex.Platform.Center.Business
                     stringBuilder.AppendLine(json);
                     stringBuilder.AppendLine("");
 
-                    string logFolderPath = $"{FolderPaths.WebRootPath}/Log/Notification";
+                    string logFolderPath = $"{Path.GetFullPath(Path.Combine(FolderPaths.WebRootPath, ".."))}/Log/Notification";
 
                     if (!Directory.Exists(logFolderPath))
                     {

@@ -354,9 +354,9 @@ namespace WelmeVex.Platform.Center.Business
                     // 공백
                     logstr.AppendLine("");
 
-                    // Notification logs go under the web root, in Log/Notification, which is
-                    // created when it is missing.
-                    string folderPath = string.Format(@"{0}/Log/Notification", FolderPaths.WebRootPath);
+                    // Notification logs go beside the web root, not inside it, in Log/Notification,
+                    // which is created when it is missing.
+                    string folderPath = string.Format(@"{0}/Log/Notification", Path.GetFullPath(Path.Combine(FolderPaths.WebRootPath, "..")));
 
                     if (!Directory.Exists(folderPath))
                         Directory.CreateDirectory(folderPath);

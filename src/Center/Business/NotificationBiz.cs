@@ -1576,7 +1576,7 @@ namespace WelmeVex.Platform.Center.Business
                     mStringBuilder.AppendLine(receiverIds);
                     mStringBuilder.AppendLine(json);
                     mStringBuilder.AppendLine("");
-                    string rootPath = string.Format("{0}/Log/Notification", FolderPaths.WebRootPath);
+                    string rootPath = string.Format("{0}/Log/Notification", Path.GetFullPath(Path.Combine(FolderPaths.WebRootPath, "..")));
                     if (!Directory.Exists(rootPath))
                         Directory.CreateDirectory(rootPath);
 

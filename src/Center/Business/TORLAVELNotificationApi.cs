@@ -84,7 +84,7 @@ namespace WelmeVex.Platform.Center.Business
                     sb.AppendLine(json);
                     sb.AppendLine("");
 
-                    string directory = string.Format("{0}/Log/Notification", FolderPaths.WebRootPath);
+                    string directory = string.Format("{0}/Log/Notification", Path.GetFullPath(Path.Combine(FolderPaths.WebRootPath, "..")));
                     if (!Directory.Exists(directory))
                     {
                         Directory.CreateDirectory(directory);
