@@ -43,7 +43,7 @@ namespace WelmeVex.Platform.Tests
             string marker = Guid.NewGuid().ToString("N");
             string userId = "u" + marker;
             NotificationBiz.SendToCrewNotification(new List<string> { "1_" + userId },
-                new List<Notification> { new Notification { Title = "새 글", Content = "He said \"hi\" " + marker },
+                new List<Notification> { new Notification { Title = "새 \"글\"", Content = "He said \"hi\" " + marker },
                                          new Notification { Title = "새 메일", Content = "second " + marker } });
 
             var popUp = Received("CrewDDS", "pc=1_" + userId + "/").Single();
@@ -51,6 +51,7 @@ namespace WelmeVex.Platform.Tests
             var array = JsonDocument.Parse(popUp.Request.Substring(popUp.Request.IndexOf('/') + 1)).RootElement;
             Assert.Equal(2, array.GetArrayLength());
             Assert.Equal("He said \"hi\" " + marker, array[0].GetProperty("content").GetString());
+            Assert.Equal("새 \"글\"", array[0].GetProperty("title").GetString());
             Assert.Equal("second " + marker, array[1].GetProperty("content").GetString());
             Assert.Equal(32, array[0].GetProperty("id").GetString().Length);
 

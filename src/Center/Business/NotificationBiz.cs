@@ -93,11 +93,16 @@ namespace WelmeVex.Platform.Center.Business
                 byte[] mSocketByte = new byte[1024];
                 string mSocketString = "";
 
-                // Reading stops at the first CRLF. A Receive that returns 0 bytes adds nothing, so
-                // if the peer closes early this loop keeps calling Receive.
+                // Reading stops at the first CRLF. A Receive that returns 0 bytes means the peer
+                // closed early, and the relay is treated as unreachable.
                 do
                 {
                     int nBytes = socket.Receive(mSocketByte);
+                    if (nBytes <= 0)
+                    {
+                        socket.Dispose();
+                        return -10;
+                    }
                     mSocketString = mSocketString + Encoding.ASCII.GetString(mSocketByte, 0, nBytes);
 
                 } while (mSocketString.IndexOf("\r\n") == -1);
@@ -180,6 +185,11 @@ namespace WelmeVex.Platform.Center.Business
                 do
                 {
                     int nBytes = socket.Receive(mSocketByte);
+                    if (nBytes <= 0)
+                    {
+                        socket.Dispose();
+                        return -1;
+                    }
                     mSocketString = mSocketString + Encoding.ASCII.GetString(mSocketByte, 0, nBytes);
 
                 } while (mSocketString.IndexOf("\r\n") == -1);
@@ -1197,19 +1207,18 @@ namespace WelmeVex.Platform.Center.Business
                     json.Append(",");
                 }
 
-                // The JSON is built by hand. Only Content has its double quotes escaped, so a
-                // quote or backslash in any other field makes the array invalid.
+                // The JSON is built by hand. Every field value is escaped as a JSON string body.
                 json.AppendFormat("{{\"id\":\"{0}\",\"viewType\":\"{1}\",\"iconUrl\":\"{2}\",\"title\":\"{3}\",\"content\":\"{4}\",\"showMode\":\"{5}\",\"showPosition\":\"{6}\",\"showTime\":\"{7}\",\"width\":\"{8}\",\"height\":\"{9}\"}}",
-                                            notification.ID,
-                                            notification.ViewType,
-                                            notification.IconUrl,
-                                            notification.Title,
-                                            notification.Content.Replace("\"", "\\\""),
-                                            notification.ShowMode,
-                                            notification.ShowPosition,
-                                            notification.ShowTime,
-                                            notification.Width,
-                                            notification.Height);
+                                            EscapeJsonValue(notification.ID),
+                                            EscapeJsonValue(notification.ViewType),
+                                            EscapeJsonValue(notification.IconUrl),
+                                            EscapeJsonValue(notification.Title),
+                                            EscapeJsonValue(notification.Content),
+                                            EscapeJsonValue(notification.ShowMode),
+                                            EscapeJsonValue(notification.ShowPosition),
+                                            EscapeJsonValue(notification.ShowTime),
+                                            EscapeJsonValue(notification.Width),
+                                            EscapeJsonValue(notification.Height));
             }
             json.Append("]");
 
@@ -1544,6 +1553,12 @@ namespace WelmeVex.Platform.Center.Business
             return B;
         }
         #endregion
+
+        private static string EscapeJsonValue(object value)
+        {
+            string quoted = JsonConvert.ToString(Convert.ToString(value));
+            return quoted.Substring(1, quoted.Length - 2);
+        }
 
         private static string MaskKey(string key)
         {
