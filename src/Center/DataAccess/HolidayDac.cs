@@ -187,12 +187,12 @@ namespace WelmeVex.Platform.Center.DataAccess
 
 			oSqlHelper.CloseConnection();
 
-			if (oResult == null)
+			if (oResult == null || oResult == DBNull.Value)
 			{
 				return 0;
 			}
 
-			// A NULL column value arrives as DBNull and makes this cast throw instead of giving 0.
+			// A NULL column value arrives as DBNull and is treated as no group, giving 0.
 			return (int)oResult;
 		}
         /// <summary>
