@@ -47,9 +47,9 @@ namespace WelmeVex.Platform.Common
         public void Execute(string path, StringWriter writer)
         {
             HttpClient httpClient = new HttpClient();
-            // This blocks on .Result until the download finishes, and decodes the body as ASCII,
-            // so non-ASCII bytes are not kept.
-            StreamReader streamReader = new StreamReader(httpClient.GetStreamAsync(path).Result, Encoding.ASCII);
+            // This blocks on .Result until the download finishes, and decodes the body as UTF-8,
+            // so non-ASCII text is kept.
+            StreamReader streamReader = new StreamReader(httpClient.GetStreamAsync(path).Result, Encoding.UTF8);
             writer.Write(streamReader.ReadToEnd());
         }
 
