@@ -13,8 +13,7 @@ namespace WelmeVex.Platform.Common
     public class StringHelper
     {
         /// <summary>
-        /// Reads below check ContainsKey without the lock, so a read can overlap a write made under
-        /// lock.
+        /// Reads below take the same lock as writes, so a read cannot overlap a write.
         /// </summary>
         static Dictionary<string, StringGroupInfo> mStringGroups = new Dictionary<string, StringGroupInfo>();
         string mLanguageCode = "";
@@ -277,7 +276,7 @@ namespace WelmeVex.Platform.Common
         }
         /// <summary>
         /// Main's "&lt;code&gt;_ModuleTitle" entry wins; the module's own "ModuleTitle" is used
-        /// only when Main returns an empty string.
+        /// only when Main returns an empty string or the id itself.
         /// </summary>
         public string GetStringForModuleTitle_V2(string projectCode)
         {
@@ -285,9 +284,9 @@ namespace WelmeVex.Platform.Common
             try
             {
                 // An empty default makes a missing Main entry return the id itself rather than "",
-                // so the fallback applies only when Main's stored text is empty.
+                // so the fallback also applies when the id itself comes back.
                 ResultData = GetStringForMain(projectCode + "_ModuleTitle", "");
-                if (ResultData == "") ResultData = GetStringForModuleTitle(projectCode);
+                if (ResultData == "" || ResultData == projectCode + "_ModuleTitle") ResultData = GetStringForModuleTitle(projectCode);
 
                 return ResultData;
             }
@@ -324,18 +323,21 @@ namespace WelmeVex.Platform.Common
         {
             try
             {
-                if (mStringGroups.ContainsKey(projectCode))
+                lock (mStringGroups)
                 {
-                    return mStringGroups[projectCode].GetString("ModuleTitle", mLanguageCode);
-                }
-                else
-                {
-                    // "WorkingTime" and "Workingtime" are registered together so either spelling
-                    // reuses one loaded file.
-                    if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
-                    else { AddStringInfo(projectCode); }
-                    return mStringGroups[projectCode].GetString("ModuleTitle", mLanguageCode);
+                    if (mStringGroups.ContainsKey(projectCode))
+                    {
+                        return mStringGroups[projectCode].GetString("ModuleTitle", mLanguageCode);
+                    }
+                    else
+                    {
+                        // "WorkingTime" and "Workingtime" are registered together so either spelling
+                        // reuses one loaded file.
+                        if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
+                        else { AddStringInfo(projectCode); }
+                        return mStringGroups[projectCode].GetString("ModuleTitle", mLanguageCode);
 
+                    }
                 }
             }
             catch
@@ -361,15 +363,18 @@ namespace WelmeVex.Platform.Common
             string ResultData = "";
             try
             {
-                if (mStringGroups.ContainsKey(projectCode))
+                lock (mStringGroups)
                 {
-                    ResultData = mStringGroups[projectCode].GetString(stringID, mLanguageCode);
-                }
-                else
-                {
-                    if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
-                    else { AddStringInfo(projectCode); }
-                    ResultData = mStringGroups[projectCode].GetString(stringID, mLanguageCode);
+                    if (mStringGroups.ContainsKey(projectCode))
+                    {
+                        ResultData = mStringGroups[projectCode].GetString(stringID, mLanguageCode);
+                    }
+                    else
+                    {
+                        if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
+                        else { AddStringInfo(projectCode); }
+                        ResultData = mStringGroups[projectCode].GetString(stringID, mLanguageCode);
+                    }
                 }
             }
             catch (Exception ex)
@@ -399,16 +404,19 @@ namespace WelmeVex.Platform.Common
 
             try
             {
-                if (mStringGroups.ContainsKey(projectCode))
+                lock (mStringGroups)
                 {
-                    return mStringGroups[projectCode].GetString(stringID, languageCode);
-                }
-                else
-                {
-                    if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
-                    else { AddStringInfo(projectCode); }
-                    return mStringGroups[projectCode].GetString(stringID, languageCode);
+                    if (mStringGroups.ContainsKey(projectCode))
+                    {
+                        return mStringGroups[projectCode].GetString(stringID, languageCode);
+                    }
+                    else
+                    {
+                        if (projectCode == "WorkingTime") { AddStringInfo(new string[] { "WorkingTime", "Workingtime" }); }
+                        else { AddStringInfo(projectCode); }
+                        return mStringGroups[projectCode].GetString(stringID, languageCode);
 
+                    }
                 }
             }
             catch(Exception ex)
