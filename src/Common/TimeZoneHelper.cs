@@ -87,11 +87,12 @@ namespace WelmeVex.Platform.Common
             {
                 if (TimeZoneIds == null)
                 {
-                    TimeZoneIds = new Dictionary<TimeSpan, string>();
+                    var ids = new Dictionary<TimeSpan, string>();
                     foreach (TimeZoneInfo oTimeZoneInfo in TimeZoneInfo.GetSystemTimeZones())
                     {
-                        TimeZoneIds[oTimeZoneInfo.BaseUtcOffset] = oTimeZoneInfo.Id;
+                        ids[oTimeZoneInfo.BaseUtcOffset] = oTimeZoneInfo.Id;
                     }
+                    TimeZoneIds = ids;
                 }
                 // A missing offset lands in the catch, which rebuilds the map and looks up again,
                 // so an unknown offset still throws from there.
@@ -103,12 +104,13 @@ namespace WelmeVex.Platform.Common
                 // here and the Count call throws.
                 Logging.LogHelper.ExceptionLog_NoUserNo(ex, "TimeZoneIds ->" + TimeZoneIds.Count.ToString());
 
-                TimeZoneIds = new Dictionary<TimeSpan, string>();
+                var rebuilt = new Dictionary<TimeSpan, string>();
                 foreach (TimeZoneInfo oTimeZoneInfo in TimeZoneInfo.GetSystemTimeZones())
                 {
-                    TimeZoneIds[oTimeZoneInfo.BaseUtcOffset] = oTimeZoneInfo.Id;
+                    rebuilt[oTimeZoneInfo.BaseUtcOffset] = oTimeZoneInfo.Id;
                 }
-                return TimeZoneIds[offset];
+                TimeZoneIds = rebuilt;
+                return rebuilt[offset];
 
             }
         }
