@@ -174,7 +174,7 @@ namespace WelmeVex.Platform.Mvc
 		public Dictionary<string, DotNetControls.UpdatePanel> DicOfUpdatePanels = new Dictionary<string, DotNetControls.UpdatePanel>();
 		private DotNetControls.ScriptManager CurrentScriptManager = new DotNetControls.ScriptManager();
 		private Regex mRegEx_cshtml = new Regex("<cshtml.*/>", RegexOptions.Compiled);
-		private Regex mRegEx_inherits = new Regex("Inherits=.*\"", RegexOptions.Compiled);
+		private Regex mRegEx_inherits = new Regex("Inherits=\"[^\"]*\"", RegexOptions.Compiled);
 
 		/// <summary>
 		/// isCheckAvailability false skips the sign-in redirect. isContextMenu true leaves out
@@ -341,8 +341,8 @@ namespace WelmeVex.Platform.Mvc
 			StringBuilder scriptBuilder = new StringBuilder();
 			scriptBuilder.Append("window.UserInfoHelper = {};");
 			scriptBuilder.AppendFormat("window.UserInfoHelper.UserNo = {0};", this.UserInfoHelper.UserNo);
-			scriptBuilder.AppendFormat("window.UserInfoHelper.UserID = '{0}';", this.UserInfoHelper.UserID);
-			scriptBuilder.AppendFormat("window.UserInfoHelper.LanguageCode = '{0}';", this.UserInfoHelper.LanguageCode);
+			scriptBuilder.AppendFormat("window.UserInfoHelper.UserID = '{0}';", System.Web.HttpUtility.JavaScriptStringEncode(this.UserInfoHelper.UserID));
+			scriptBuilder.AppendFormat("window.UserInfoHelper.LanguageCode = '{0}';", System.Web.HttpUtility.JavaScriptStringEncode(this.UserInfoHelper.LanguageCode));
 
 			HtmlControls.HtmlScript script = new HtmlControls.HtmlScript();
 			script.Attributes["type"] = "text/javascript";
@@ -602,8 +602,10 @@ namespace WelmeVex.Platform.Mvc
 
 				UserBiz userBiz = new UserBiz();
 
-				// Only the department of the user's first membership is checked.
-				int departNo = userBiz.GetUser(this.UserInfoHelper.UserNo).Belongs[0].DepartNo;
+				// Only the department of the user's first membership is checked; a user with no
+				// department is checked by user alone.
+				var belongs = userBiz.GetUser(this.UserInfoHelper.UserNo).Belongs;
+				int departNo = belongs.Count > 0 ? belongs[0].DepartNo : 0;
 
 				return authorityBiz.GetModuleAccessrestriction(applicationNo, this.UserInfoHelper.UserNo, departNo);
 			}
