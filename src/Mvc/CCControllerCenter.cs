@@ -277,8 +277,8 @@ namespace WelmeVex.Platform.Mvc
 
             userInfoScript.Append("window.UserInfoHelper = {};");
             userInfoScript.AppendFormat("window.UserInfoHelper.UserNo = {0};", UserInfoHelper.UserNo);
-            userInfoScript.AppendFormat("window.UserInfoHelper.UserID = '{0}';", UserInfoHelper.UserID);
-            userInfoScript.AppendFormat("window.UserInfoHelper.LanguageCode = '{0}';", UserInfoHelper.LanguageCode);
+            userInfoScript.AppendFormat("window.UserInfoHelper.UserID = '{0}';", System.Web.HttpUtility.JavaScriptStringEncode(UserInfoHelper.UserID));
+            userInfoScript.AppendFormat("window.UserInfoHelper.LanguageCode = '{0}';", System.Web.HttpUtility.JavaScriptStringEncode(UserInfoHelper.LanguageCode));
 
             HtmlScript userInfoHtmlScript = new HtmlScript();
             userInfoHtmlScript.Attributes["type"] = "text/javascript";
@@ -492,7 +492,8 @@ namespace WelmeVex.Platform.Mvc
 
                 AuthorityBiz authorityBiz = new AuthorityBiz();
                 UserBiz userBiz = new UserBiz();
-                int departNo = userBiz.GetUser(this.UserInfoHelper.UserNo).Belongs[0].DepartNo;
+                var belongs = userBiz.GetUser(this.UserInfoHelper.UserNo).Belongs;
+                int departNo = belongs.Count > 0 ? belongs[0].DepartNo : 0;
 
                 return authorityBiz.GetModuleAccessrestriction(applicationNo, this.UserInfoHelper.UserNo, departNo);
             }
@@ -816,7 +817,7 @@ namespace WelmeVex.Platform.Mvc
 
 
         Regex mRegEx_cshtml = new Regex("<cshtml.*/>", RegexOptions.Compiled);
-        Regex mRegEx_inherits = new Regex("Inherits=.*\"", RegexOptions.Compiled);
+        Regex mRegEx_inherits = new Regex("Inherits=\"[^\"]*\"", RegexOptions.Compiled);
 
         #region protected void AddIEMetaTag(string content)
         protected void AddIEMetaTag(string content)
