@@ -16,6 +16,7 @@ namespace WelmeVex.Platform.Mvc.CSHtmlControls
         public override System.Threading.Tasks.Task ProcessAsync(TagHelperContext context, TagHelperOutput output)
         {
             output.Reinitialize(string.Empty, TagMode.SelfClosing);
+            output.SuppressOutput();
 
             return base.ProcessAsync(context, output);
         }
