@@ -14,18 +14,24 @@ namespace WelmeVex.Platform.Mvc
         /// </summary>
         public static CSHtmlInformation GetCSHtmlInformation(string viewPath)
         {
-            if (!mDicOfCSHtmlInformations.ContainsKey(viewPath))
+            lock (mDicOfCSHtmlInformations)
             {
-                return null;
+                if (!mDicOfCSHtmlInformations.ContainsKey(viewPath))
+                {
+                    return null;
+                }
+                return mDicOfCSHtmlInformations[viewPath];
             }
-            return mDicOfCSHtmlInformations[viewPath];
         }
 
         public static void SetCSHtmlInformation(string viewPath, CSHtmlInformation information)
         {
             // Indexer assignment replaces an existing entry rather than throwing on a duplicate
             // path.
-            mDicOfCSHtmlInformations[viewPath] = information;
+            lock (mDicOfCSHtmlInformations)
+            {
+                mDicOfCSHtmlInformations[viewPath] = information;
+            }
         }
     }
 }
