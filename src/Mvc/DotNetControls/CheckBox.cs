@@ -35,6 +35,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 		{
 			Visible = Visibility.None;
 			Checked = CheckedState.None;
+			Enabled = TrueOrFalse.None;
 		}
 
 		#region ProcessAsync
@@ -56,6 +57,9 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 					if (_checkBox.Checked != CheckedState.None)
 						Checked = _checkBox.Checked;
 
+					if (_checkBox.Enabled != TrueOrFalse.None)
+						Enabled = _checkBox.Enabled;
+
 					if (_checkBox.Text != null)
 						Text = _checkBox.Text;
 
@@ -75,10 +79,11 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 		{
 			if (Visible == Visibility.Hidden) return;
 			writer.Write(string.Format("<input id=\"{0}\" name=\"{0}\" type=\"checkbox\"{1} ", encoder.Encode(ID ?? string.Empty), Checked == CheckedState.Checked ? "checked=\"checked\"" : ""));
+			if (Enabled == TrueOrFalse.False) writer.Write(" disabled=\"disabled\" ");
 			Style.WriteTo(writer, encoder);
 			Attributes.WriteTo(writer, encoder);
 			writer.Write("/>");
-			writer.Write(string.Format(" <label for=\"{0}\">{1}</label>", encoder.Encode(ID ?? string.Empty), Text));
+			writer.Write(string.Format(" <label for=\"{0}\">{1}</label>", encoder.Encode(ID ?? string.Empty), encoder.Encode(Text ?? string.Empty)));
 		}
 		#endregion
 	}
