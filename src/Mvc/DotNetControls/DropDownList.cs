@@ -51,6 +51,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 		public void ResetHtmlContent()
 		{
 			Visible = Visibility.None;
+			Enabled = TrueOrFalse.None;
 		}
 
 		public void DataBind()
@@ -86,7 +87,8 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 				char[] splitChar = new char[] { ':' };
 				foreach (string splitedString in style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 				{
-					string[] entry = splitedString.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
+					string[] entry = splitedString.Split(splitChar, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (entry.Length < 2) continue;
 					Style[entry[0]] = entry[1];
 				}
 			}
@@ -102,6 +104,9 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
 					if (list.CssClass != null)
 						CssClass = list.CssClass;
+
+					if (list.Enabled != TrueOrFalse.None)
+						Enabled = list.Enabled;
 
 					if (list.SelectedIndex != -1)
 						SelectedIndex = list.SelectedIndex;
@@ -140,6 +145,9 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
 			if (onchange != null)
 				writer.Write(" onchange=\"{0}\" ", encoder.Encode(onchange));
+
+			if (Enabled == TrueOrFalse.False)
+				writer.Write(" disabled=\"disabled\" ");
 
 			Style.WriteTo(writer, encoder);
 			Attributes.WriteTo(writer, encoder);
