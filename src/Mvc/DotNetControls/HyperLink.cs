@@ -92,6 +92,9 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 			if (NavigateUrl != null)
 				writer.Write(" href=\"{0}\"", encoder.Encode(NavigateUrl));
 
+			if (CssClass != null)
+				writer.Write(" class=\"{0}\"", encoder.Encode(CssClass));
+
 			if (ImageUrl != null)
 				writer.Write("><img title =\"{0}\" alt=\"{0}\" src=\"{0}\"></a>", encoder.Encode(ImageUrl));
 			else
