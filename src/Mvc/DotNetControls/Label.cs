@@ -57,7 +57,8 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 				char[] splitChar = new char[] { ':' };
 				foreach (string splitedString in style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 				{
-					string[] entry = splitedString.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
+					string[] entry = splitedString.Split(splitChar, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (entry.Length < 2) continue;
 					Style[entry[0]] = entry[1];
 				}
 			}
