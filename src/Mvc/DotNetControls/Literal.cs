@@ -52,7 +52,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             if (Visible == Visibility.Hidden) return;
 
             if (string.IsNullOrEmpty(this.Text))
-                writer.Write(InnerHtml.GetContent(encoder));
+                writer.Write(InnerHtml?.GetContent(encoder));
             else
                 writer.Write(this.Text);
         }
