@@ -70,8 +70,8 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
                 char[] colon = { ':' };
                 foreach (string textStyle in style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string[] splitStyle = textStyle.Split(colon, StringSplitOptions.RemoveEmptyEntries);
-                    Style[splitStyle[0]] = splitStyle[1];
+                    string[] splitStyle = textStyle.Split(colon, 2, StringSplitOptions.RemoveEmptyEntries);
+                    if (splitStyle.Length >= 2) Style[splitStyle[0]] = splitStyle[1];
                 }
             }
 
