@@ -64,7 +64,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             if (Visible == Visibility.Hidden) return;
             //단순 wrapper
 
-            writer.Write(InnerHtml.GetContent(encoder));
+            writer.Write(InnerHtml?.GetContent(encoder));
 
             foreach (IHtmlContent control in Controls)
             {
