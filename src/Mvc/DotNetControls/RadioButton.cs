@@ -63,7 +63,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             string id = encoder.Encode(this.ID ?? string.Empty);
 
             writer.Write("<input id=\"{0}\" type=\"radio\" name=\"{1}\" value=\"{0}\"{2} />", id, encoder.Encode(groupName ?? string.Empty), this.Checked == CheckedState.Checked ? " checked=\"checked\"" : "");
-            writer.Write("<label for=\"{0}\">{1}</label> ", id, this.Text);
+            writer.Write("<label for=\"{0}\">{1}</label> ", id, encoder.Encode(this.Text ?? string.Empty));
         }
     }
 }
