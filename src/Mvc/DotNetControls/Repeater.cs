@@ -154,7 +154,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
                 // Raised after the item is added, so controls the handler creates through
                 // FindControlByID land in that item's map.
-                this.OnItemDataBound(this, e);
+                this.OnItemDataBound?.Invoke(this, e);
             }
         }
     }
