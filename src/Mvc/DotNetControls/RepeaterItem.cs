@@ -37,14 +37,13 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 			((IDefaultAttributesHtmlContent)returnContent).ID = controlID;
 			((IResetHtmlContent)returnContent).ResetHtmlContent();
 
-			// IsSubclassOf is false for the exact type, so only derived Repeater or UserControl
-			// types get the extra setup below.
+			// Repeater or UserControl types, exact or derived, get the extra setup below.
 			System.Reflection.TypeInfo typeInfo = returnContent.GetType().GetTypeInfo();
-			if (typeInfo.IsSubclassOf(typeof(Repeater)))
+			if (typeof(Repeater).IsAssignableFrom(typeInfo))
 			{
 				((Repeater)returnContent).Page = this.Page;
 			}
-			else if (typeInfo.IsSubclassOf(typeof(UserControl)))
+			else if (typeof(UserControl).IsAssignableFrom(typeInfo))
 			{
                 UserControl uc = (UserControl)returnContent;
                 this.AllOfUserControls[controlID] = uc;
