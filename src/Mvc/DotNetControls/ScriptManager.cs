@@ -82,7 +82,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
         public void CallOnAsyncPostBackError(CCController controller, Exception e)
         {
             this.HasException = true;
-            OnAsyncPostBackError(controller, new AsyncPostBackErrorEventArgs(e));
+            OnAsyncPostBackError?.Invoke(controller, new AsyncPostBackErrorEventArgs(e));
         }
 
         /// <summary>
@@ -114,11 +114,9 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             // duplicates are written again.
             if (type.GetTypeInfo().IsSubclassOf(typeof(CCController)))
             {
-                // Disposing the writer also closes the response stream it wraps.
-                using (var sw = new StreamWriter(((CCController)control).Response.Body))
-                {
-                    sw.Write($"<script type=\"text/javascript\">{script}</script>");
-                }
+                // The script is written as UTF-8 and the response stream stays open.
+                var bytes = Encoding.UTF8.GetBytes($"<script type=\"text/javascript\">{script}</script>");
+                ((CCController)control).Response.Body.WriteAsync(bytes, 0, bytes.Length).GetAwaiter().GetResult();
             }
         }
 
@@ -135,10 +133,8 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
             if (type.GetTypeInfo().IsSubclassOf(typeof(CCController)))
             {
-                using (var sw = new StreamWriter(((CCController)control).Response.Body))
-                {
-                    sw.Write($"<script type=\"text/javascript\" src=\"{url}\"></script>");
-                }
+                var bytes = Encoding.UTF8.GetBytes($"<script type=\"text/javascript\" src=\"{url}\"></script>");
+                ((CCController)control).Response.Body.WriteAsync(bytes, 0, bytes.Length).GetAwaiter().GetResult();
             }
         }
 
