@@ -92,6 +92,11 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
 		public void WriteTo(TextWriter writer, HtmlEncoder encoder)
 		{
+			if (this.Visible == Visibility.Hidden)
+			{
+				return;
+			}
+
 			writer.Write("<div id=\"{0}\"", this.ID);
 			this.Attributes.WriteTo(writer, encoder);
 			if (!string.IsNullOrEmpty(this.CssClass))
