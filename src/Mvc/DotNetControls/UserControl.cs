@@ -354,14 +354,14 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             string path = (string)Request.Path;
 
             // The application key is the path segment after "/ui/". For example, "/ui/crm/list"
-            // gives "crm". When no slash follows, the end is Length - 1, which drops the last
-            // character: "/ui/crm" gives "cr".
+            // gives "crm". When no slash follows, the key runs to the end of the path:
+            // "/ui/crm" gives "crm".
             int appIndex = path.ToLower().IndexOf("/ui/");
             int lastIndex = path.IndexOf("/", appIndex + 4);
 
             if (lastIndex == -1)
             {
-                lastIndex = path.Length - 1;
+                lastIndex = path.Length;
             }
 
             string appkey = path.Substring(appIndex + 4, lastIndex - appIndex - 4);
