@@ -75,8 +75,11 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                     String[] styles = style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (String item in styles)
                     {
-                        String[] keyAndValue = item.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                        this.Style[keyAndValue[0]] = keyAndValue[1];
+                        String[] keyAndValue = item.Split(new char[] { ':' }, 2);
+                        if (keyAndValue.Length == 2)
+                        {
+                            this.Style[keyAndValue[0]] = keyAndValue[1];
+                        }
                     }
                 }
                 else if (attribute.Name == "runat")
@@ -86,7 +89,7 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                 else
                 {
                     // Add throws if the same name is already present in this set.
-                    this.Attributes.Add(attribute.Name, attribute.Value.ToString());
+                    this.Attributes.Add(attribute.Name, attribute.Value?.ToString() ?? String.Empty);
                 }
             }
 
