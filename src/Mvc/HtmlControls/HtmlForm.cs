@@ -8,7 +8,7 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
     /// <summary>
     /// Makes every server-marked form post back.
     /// </summary>
-    [HtmlTargetElement("form", Attributes = "[runat='server']", TagStructure = TagStructure.WithoutEndTag)]
+    [HtmlTargetElement("form", Attributes = "[runat='server']")]
     public class HtmlForm : TagHelper
     {
         #region ITagHelper 成员
