@@ -90,12 +90,15 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
             if (context.AllAttributes.ContainsName("style"))
             {
                 String style = context.AllAttributes["style"].Value.ToString();
-                // Splits into name/value pairs at each semicolon and colon.
+                // Splits into name/value pairs at each semicolon and the first colon of each entry.
                 String[] styles = style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (String item in styles)
                 {
-                    String[] keyAndValue = item.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                    this.Style[keyAndValue[0]] = keyAndValue[1];
+                    String[] keyAndValue = item.Split(new char[] { ':' }, 2);
+                    if (keyAndValue.Length == 2)
+                    {
+                        this.Style[keyAndValue[0]] = keyAndValue[1];
+                    }
                 }
             }
 
