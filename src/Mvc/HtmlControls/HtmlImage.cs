@@ -81,8 +81,11 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                     String[] styles = style.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (String item in styles)
                     {
-                        String[] keyAndValue = item.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                        this.Style[keyAndValue[0]] = keyAndValue[1];
+                        String[] keyAndValue = item.Split(new char[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                        if (keyAndValue.Length == 2)
+                        {
+                            this.Style[keyAndValue[0]] = keyAndValue[1];
+                        }
                     }
                 }
                 else if (attribute.Name == "runat")
@@ -91,7 +94,7 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                 }
                 else
                 {
-                    this.Attributes.Add(attribute.Name, attribute.Value.ToString());
+                    this.Attributes.Add(attribute.Name, attribute.Value?.ToString() ?? String.Empty);
                 }
             }
 
