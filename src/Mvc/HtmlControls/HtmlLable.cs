@@ -60,6 +60,8 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                 {
                     // Split limit 2 leaves any further colons in the value part.
                     var mSplit = mStyleAttr.Split(":", 2, StringSplitOptions.RemoveEmptyEntries);
+                    if (mSplit.Length < 2)
+                        continue;
                     Style[mSplit[0]] = mSplit[1];
                 }
             }
