@@ -68,7 +68,8 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                 {
                     // With a limit of 2, only the first colon separates name from value.
                     var mSplit = mStyleAttr.Split(":", 2, StringSplitOptions.RemoveEmptyEntries);
-                    Style[mSplit[0]] = mSplit[1];
+                    if (mSplit.Length == 2)
+                        Style[mSplit[0]] = mSplit[1];
                 }
             }
 
@@ -77,7 +78,7 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
             foreach (var mAttribute in context.AllAttributes)
             {
                 if (!mRegex_Attributes.IsMatch(mAttribute.Name))
-                    Attributes[mAttribute.Name] = mAttribute.Value.ToString();
+                    Attributes[mAttribute.Name] = mAttribute.Value?.ToString() ?? String.Empty;
             }
 
             if (!String.IsNullOrWhiteSpace(ID) && mControllerViewModel.AllOfControls.ContainsKey(ID))
