@@ -67,11 +67,13 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
 			if (context.AllAttributes.ContainsName("style") == true)
 			{
 				// Splits "a:b;c:d" into two style entries; an entry with no value after the colon
-				// throws on styleInfo[1].
+				// is skipped.
 				string[] styles = context.AllAttributes["style"].Value.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string style in styles)
 				{
-					string[] styleInfo = style.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+					string[] styleInfo = style.Split(new char[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (styleInfo.Length < 2)
+						continue;
 					Style[styleInfo[0]] = styleInfo[1];
 				}
 			}
@@ -115,6 +117,8 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
 				return;
 
 			writer.Write("<td");
+			if (String.IsNullOrWhiteSpace(ID) == false)
+				writer.Write(" id=\"{0}\"", encoder.Encode(ID));
 			if (RowSpan != -1)
 				writer.Write(" rowspan=\"{0}\"", RowSpan);
 			if (ColSpan != -1)
