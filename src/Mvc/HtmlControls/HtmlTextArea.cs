@@ -47,13 +47,14 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
 			CCControllerViewModel viewModel = (CCControllerViewModel)HttpContextHelper.HttpContext.Items["_welmevex_platform_view_model_"];
 			if (context.AllAttributes.ContainsName("style") == true)
 			{
-				// Splits "a:b;c:d" into entries; an entry with no value after the colon throws on
-				// styleInfo[1].
+				// Splits "a:b;c:d" into entries; an entry with no value after the colon is
+				// skipped.
 				string[] styles = context.AllAttributes["style"].Value.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string style in styles)
 				{
-					string[] styleInfo = style.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-					Style[styleInfo[0]] = styleInfo[1];
+					string[] styleInfo = style.Split(new char[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (styleInfo.Length == 2)
+						Style[styleInfo[0]] = styleInfo[1];
 				}
 			}
 
