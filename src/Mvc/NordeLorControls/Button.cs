@@ -79,7 +79,11 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                 char[] splitChars = { ':' };
                 foreach (var param in styleParam.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    var data = param.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
+                    var data = param.Split(splitChars, 2, StringSplitOptions.RemoveEmptyEntries);
+                    if (data.Length < 2)
+                    {
+                        continue;
+                    }
                     Style[data[0]] = data[1];
                 }
             }
