@@ -81,8 +81,8 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 			{
 				writer.Write(string.Format("<div id=\"bz_detailtitle\"{0}><img src=\"{1}\" /><span>{2}</span></div>",
 				(this.Size == ControlSize.Big) ? " class=\"big\"" : "",
-				this.ImageUrl,
-				this.Text
+				encoder.Encode(this.ImageUrl ?? ""),
+				encoder.Encode(this.Text ?? "")
 				));
 			}
 
@@ -90,8 +90,8 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 			{
 				writer.Write(string.Format("<div id=\"bz_detailtitle\"{0}><img src=\"{1}\" width='45px' height='45px' /><span>{2}</span></div>",
 				(this.Size == ControlSize.Big) ? " class=\"big\"" : "",
-				this.ImageUrl,
-				this.Text
+				encoder.Encode(this.ImageUrl ?? ""),
+				encoder.Encode(this.Text ?? "")
 				));
 			}
 		}
