@@ -41,7 +41,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 			DropDownList _DropDownList = (DropDownList)ViewContext.ViewData["_welmevex_platform_drop_down_list_"];
 			int _CurrentIndex = (int)ViewContext.ViewData["_welmevex_platform_drop_down_list_current_index_item_"];
 
-			writer.Write("<option value=\"{0}\" ", Value);
+			writer.Write("<option value=\"{0}\" ", encoder.Encode(Value ?? string.Empty));
 
 			if (_CurrentIndex != -1 && _CurrentIndex == _DropDownList.SelectedIndex)
 				writer.Write(" selected=\"selected\"");
@@ -49,11 +49,11 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 				writer.Write(" selected=\"selected\"");
 
 			if (Key != null)
-				writer.Write(" Key=\"{0}\" ", Key);
+				writer.Write(" Key=\"{0}\" ", encoder.Encode(Key));
 			if (Key2 != null)
-				writer.Write(" Key2=\"{0}\" ", Key2);
+				writer.Write(" Key2=\"{0}\" ", encoder.Encode(Key2));
 
-			writer.Write(" >{0}</option>", Text == null ? Value : Text);
+			writer.Write(" >{0}</option>", encoder.Encode((Text == null ? Value : Text) ?? string.Empty));
 
 			ViewContext.ViewData["_welmevex_platform_drop_down_list_current_index_item_"] = _CurrentIndex + 1;
 		}
