@@ -10,8 +10,8 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
         private static DropDownListItem EmptyItem = new DropDownListItem();
 
         /// <summary>
-        /// Starts at 0 and is never reset by Clear or by removing items, so a stale index can point
-        /// past the end after the list shrinks.
+        /// Starts at 0 and is reset by Clear but not by removing items, so a stale index can point
+        /// past the end after items are removed.
         /// </summary>
         public int SelectedIndex = 0;
 
@@ -95,11 +95,12 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
         }
 
         /// <summary>
-        /// Hides List.Clear without resetting SelectedIndex, and calls through a base-class
+        /// Hides List.Clear and resets SelectedIndex, and calls through a base-class
         /// reference skip this method.
         /// </summary>
         new public void Clear() {
             base.Clear();
+            SelectedIndex = 0;
         }
     }
 }
