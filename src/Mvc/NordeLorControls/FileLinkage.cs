@@ -33,7 +33,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 
                     foreach (string valueItem in this.Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        valueItemArray = valueItem.Split(new char[] { '?' }, StringSplitOptions.RemoveEmptyEntries);
+                        valueItemArray = valueItem.Split(new char[] { '?' }, StringSplitOptions.None);
 
                         items.Add(new FileLinkageItem(int.Parse(valueItemArray[0]), valueItemArray[1], int.Parse(valueItemArray[2]), bool.Parse(valueItemArray[3]), valueItemArray[4]));
                     }
