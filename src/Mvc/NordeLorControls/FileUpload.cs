@@ -106,6 +106,8 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
         /// </summary>
         public void WriteTo(TextWriter writer, HtmlEncoder encoder)
         {
+            if (Visible == Visibility.Hidden) return;
+
             #region 변수
 
             StringHelper s = ViewModel.StringHelper;
