@@ -134,7 +134,7 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
 
         writer.Write(
             string.Format(@"<script type=""text/javascript"">window.UserInfoHelper = {{}};window.UserInfoHelper.UserNo = {0};window.UserInfoHelper.UserID = '{1}';window.UserInfoHelper.LanguageCode = '{2}';</script>"
-            , mUserInfoHelper.UserNo, mUserInfoHelper.UserID, mUserInfoHelper.LanguageCode));
+            , mUserInfoHelper.UserNo, System.Web.HttpUtility.JavaScriptStringEncode(mUserInfoHelper.UserID), System.Web.HttpUtility.JavaScriptStringEncode(mUserInfoHelper.LanguageCode)));
 
 
         writer.Write(@"<div id='bz_header_menus'>");
@@ -191,7 +191,8 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
         bool isAccess = true;
 
         #region 조직도 및 어플리케이션 항목
-        int departNo = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs[0].DepartNo; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
+        var belongs = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs;
+        int departNo = belongs.Count > 0 ? belongs[0].DepartNo : 0; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
 
         for (int i = 0; i < listApplication.Count; i++) {
             _Application application = listApplication[i];
@@ -233,11 +234,11 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
 
         // 사용자 이름과 부서
         writer.Write(@"<div class='name'>");
-        writer.Write(@"<div class='user'>" + oUser.Name + "</div>");
+        writer.Write(@"<div class='user'>" + encoder.Encode(oUser.Name ?? string.Empty) + "</div>");
         if (oUser.Belongs.Count == 0) {
             writer.Write(@"<div class='depart'>" + "소속 없음" + "</div>");
         } else {
-            writer.Write(@"<div class='depart'>" + oUser.Belongs[0].DepartName + "</div>");
+            writer.Write(@"<div class='depart'>" + encoder.Encode(oUser.Belongs[0].DepartName ?? string.Empty) + "</div>");
         }
         writer.Write(@"</div>");
 
@@ -483,7 +484,8 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
         bool isAccess = true;
 
         #region 조직도 및 어플리케이션 항목
-        int departNo = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs[0].DepartNo; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
+        var belongs = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs;
+        int departNo = belongs.Count > 0 ? belongs[0].DepartNo : 0; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
 
         for (int i = 0; i < listApplication.Count; i++) {
             _Application application = listApplication[i];
@@ -523,11 +525,11 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
 
         // 사용자 이름과 부서
         writer.Write(@"<div class='name'>");
-        writer.Write(@"<div class='user'>" + oUser.Name + "</div>");
+        writer.Write(@"<div class='user'>" + encoder.Encode(oUser.Name ?? string.Empty) + "</div>");
         if (oUser.Belongs.Count == 0) {
             writer.Write(@"<div class='depart'>" + "소속 없음" + "</div>");
         } else {
-            writer.Write(@"<div class='depart'>" + oUser.Belongs[0].DepartName + "</div>");
+            writer.Write(@"<div class='depart'>" + encoder.Encode(oUser.Belongs[0].DepartName ?? string.Empty) + "</div>");
         }
         writer.Write(@"</div>");
 
@@ -699,7 +701,8 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
         bool isAccess = true;
 
         #region 조직도 및 어플리케이션 항목
-        int departNo = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs[0].DepartNo; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
+        var belongs = userBiz.GetUser(mUserInfoHelper.UserNo).Belongs;
+        int departNo = belongs.Count > 0 ? belongs[0].DepartNo : 0; // 조직도처럼 Optimize 를 적용하면 Null이 리턴됨, MenuIcon 인식안됨. GetBelongs 사용해야함
 
         for (int i = 0; i < listApplication.Count; i++) {
             _Application application = listApplication[i];
@@ -732,11 +735,11 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
 
         // 사용자 이름과 부서
         writer.Write(@"<div class='name'>");
-        writer.Write(@"<div class='user'>" + oUser.Name + "</div>");
+        writer.Write(@"<div class='user'>" + encoder.Encode(oUser.Name ?? string.Empty) + "</div>");
         if (oUser.Belongs.Count == 0) {
             writer.Write(@"<div class='depart'>" + "소속 없음" + "</div>");
         } else {
-            writer.Write(@"<div class='depart'>" + oUser.Belongs[0].DepartName + "</div>");
+            writer.Write(@"<div class='depart'>" + encoder.Encode(oUser.Belongs[0].DepartName ?? string.Empty) + "</div>");
         }
         writer.Write(@"</div>");
 
@@ -1045,11 +1048,11 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
 
         // 사용자 이름과 부서
         writer.Write(@"<div class='name'>");
-        writer.Write(@"<div class='user'>" + oUser.Name + "</div>");
+        writer.Write(@"<div class='user'>" + encoder.Encode(oUser.Name ?? string.Empty) + "</div>");
         if (oUser.Belongs.Count == 0) {
             writer.Write(@"<div class='depart'>" + "소속 없음" + "</div>");
         } else {
-            writer.Write(@"<div class='depart'>" + oUser.Belongs[0].DepartName + "</div>");
+            writer.Write(@"<div class='depart'>" + encoder.Encode(oUser.Belongs[0].DepartName ?? string.Empty) + "</div>");
         }
         writer.Write(@"</div>");
 
