@@ -138,7 +138,13 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
         {
             if (Visible == Visibility.Hidden) return;
 
-            writer.Write("<div" + (string.IsNullOrEmpty(ID) ? "" : " id=\"" + encoder.Encode(ID) + "\"") + " class=\"sb_m" + (string.IsNullOrWhiteSpace(CssClass) ? "" : " " + encoder.Encode(CssClass)) + "\" selectedindex=\"" + SelectedIndex + "\" selectedkey=\"" + encoder.Encode(SelectedKey ?? "") + "\" selectedkey2=\"" + encoder.Encode(SelectedKey2 ?? "") + "\" selectedtext=\"" + encoder.Encode(SelectedText ?? "") + "\">");
+            // The counter restarts at 0 so inline child items are numbered first and list items
+            // follow in sequence.
+            if (ViewContext != null) ViewContext.ViewData[ViewContextKey_SelectBoxCurrentIndexItem] = 0;
+            string innerHtml = InnerHtml != null ? InnerHtml.GetContent(encoder) : null;
+            int inlineCount = ViewContext != null && ViewContext.ViewData[ViewContextKey_SelectBoxCurrentIndexItem] is int count ? count : 0;
+
+            writer.Write("<div" + (string.IsNullOrEmpty(ID) ? "" : " id=\"" + encoder.Encode(ID) + "\"") + " class=\"sb_m" + (string.IsNullOrWhiteSpace(CssClass) ? "" : " " + encoder.Encode(CssClass)) + "\" selectedindex=\"" + (SelectedIndex < 0 ? SelectedIndex : SelectedIndex + inlineCount) + "\" selectedkey=\"" + encoder.Encode(SelectedKey ?? "") + "\" selectedkey2=\"" + encoder.Encode(SelectedKey2 ?? "") + "\" selectedtext=\"" + encoder.Encode(SelectedText ?? "") + "\">");
             // The closed box shows the selected item's color swatch or image; with no items an
             // empty placeholder item is used.
             writer.Write("<div class=\"sb_m_l\"><span>" + (SelectedItem.IsBoxColor == TrueOrFalse.True ? "<div class=\"sb_boxcolor\" style=\"background-color:#" + encoder.Encode(SelectedItem.BoxColor ?? "") + ";\"></div> " : "") + (SelectedItem.IsItemImage == TrueOrFalse.True ? "<img align=\"absmiddle\" src=\"" + encoder.Encode(SelectedItem.ImageUrl ?? "") + "\" />" : "") + encoder.Encode(SelectedText ?? "") + "</span></div>");
@@ -147,10 +153,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 
             writer.Write("<ul>");
 
-            // The counter restarts at 0 so inline child items are numbered first and list items
-            // follow in sequence.
-            if (ViewContext != null) ViewContext.ViewData[ViewContextKey_SelectBoxCurrentIndexItem] = 0;
-            if (InnerHtml != null) writer.Write(InnerHtml.GetContent(encoder));
+            if (innerHtml != null) writer.Write(innerHtml);
 
             for (int i = 0; i < Items.Count; i++)
             {
