@@ -92,7 +92,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
             CCControllerViewModel viewModel = (CCControllerViewModel)HttpContextHelper.HttpContext.Items["_welmevex_platform_view_model_"]; // ViewModel에 추가된 컨트롤 정보를 가져옵니다.
 
             // ViewModel 이 존재하고 ID 로 찾아진 컨트롤이라면
-            if (viewModel.AllOfControls.ContainsKey(ID))
+            if (ID != null && viewModel.AllOfControls.ContainsKey(ID))
             {
                 Tab findControl = (Tab)viewModel.AllOfControls[ID]; // ID로 ViewModel에 추가된 컨트롤 정보를 가져옵니다.
 
