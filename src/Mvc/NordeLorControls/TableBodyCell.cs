@@ -194,8 +194,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 
             // AttrDataColumn and AttrDataFormat are comma lists matched by position. For example,
             // "Id,Price" with "D,N2" gives the attributes id and price, formatted with "D" and
-            // "N2". Empty entries are dropped before matching, so an empty slot moves later
-            // formats one position left.
+            // "N2". An empty format slot leaves that column unformatted, as does a missing one.
             if (!string.IsNullOrWhiteSpace(AttrDataColumn))
             {
                 //Original Table Column Value
@@ -207,7 +206,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 
                 if (!string.IsNullOrWhiteSpace(AttrDataFormat))
                 {
-                    ColumnFormats = AttrDataFormat.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    ColumnFormats = AttrDataFormat.Split(new char[] { ',' });
                 }
 
                 for (int m = 0; m < Columns.Length; m++)
@@ -233,9 +232,9 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                             }
                         }
 
-                        // A null value, or fewer formats than columns, throws here. The catch
-                        // skips only that one attribute.
-                        if (ColumnFormats.Length == 0 || string.IsNullOrEmpty(ColumnFormats[m]))
+                        // A null value throws here, and the catch clears that one attribute for
+                        // this row.
+                        if (m >= ColumnFormats.Length || string.IsNullOrEmpty(ColumnFormats[m]))
                         {
                             // Attribute names are lower-cased, so "Price" becomes the attribute
                             // price.
@@ -248,6 +247,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                     }
                     catch (Exception)
                     {
+                        Attributes[Columns[m].ToLower()] = string.Empty;
                     }
                 }
             }
