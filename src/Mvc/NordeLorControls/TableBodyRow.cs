@@ -142,13 +142,13 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                                 if (!string.IsNullOrWhiteSpace(this.AttrDataColumn))
                                 {
                                     // AttrDataColumn and AttrDataFormat pair up by position:
-                                    // "Id,Price" with ",N2" drops the empty entry, leaving formats
-                                    // ["N2"], which then lines up with Id, not Price.
+                                    // "Id,Price" with ",N2" keeps the empty entry, leaving formats
+                                    // ["", "N2"], so "N2" lines up with Price.
                                     var cols = this.AttrDataColumn.Split(',', StringSplitOptions.RemoveEmptyEntries);
                                     var formats = new string[0];
                                     if (!string.IsNullOrWhiteSpace(this.AttrDataFormat))
                                     {
-                                        formats = this.AttrDataFormat.Split(',', StringSplitOptions.RemoveEmptyEntries);
+                                        formats = this.AttrDataFormat.Split(',');
                                     }
 
                                     for (int j = 0; j < cols.Length; j++)
@@ -174,14 +174,13 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                                                 }
                                             }
 
-                                            // A formats array shorter than cols throws on the
-                                            // index; the outer catch then skips that attribute for
-                                            // the row.
-                                            if (formats.Length == 0 || string.IsNullOrEmpty(formats[j]))
+                                            // Columns beyond the end of the formats array are
+                                            // written without a format.
+                                            if (formats.Length <= j || string.IsNullOrEmpty(formats[j]))
                                             {
                                                 // Attribute names are lowercased column names; a
-                                                // null value throws here and the attribute is left
-                                                // as set by the previous row.
+                                                // null value throws here and the outer catch
+                                                // clears the attribute for this row.
                                                 this.Attributes[cols[j].ToLower()] = value.ToString();
                                             }
                                             else
@@ -191,7 +190,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                                         }
                                         catch (Exception)
                                         {
-
+                                            this.Attributes[cols[j].ToLower()] = string.Empty;
 
                                         }
                                     }
