@@ -231,7 +231,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 			{
 				if (IsFolder.Equals(TrueOrFalse.True))
 				{
-					if (IsTextBox.Equals(TrueOrFalse.True))
+					if (IsTextBox.Equals(TrueOrFalse.True) && !IsTag.Equals(TrueOrFalse.True))
 					{
 						writer.Write("<li{0} class=\"folder{1}\" depth=\"{2}\" ischild=\"{3}\" expanded=\"{4}\"{5}>{6}<img class=\"on\" src=\"/Common/ControlImgs/Tree/icon_on0{7}.png?ver=1\" /><img class=\"off\" src=\"/Common/ControlImgs/Tree/icon_off0{7}.png?ver=1\" />{8}<input{9} type=\"text\" value=\"{10}\" /><ul{11}>"
 							, string.IsNullOrWhiteSpace(ID) ? "" : $" id=\"{ID}\""
@@ -247,7 +247,7 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
 							, EncodeText(encoder, Text)
 							, Depth > 1 ? " class=\"padding\"" : "");
 					}
-					else if (IsTextBox.Equals(TrueOrFalse.True) && IsTag.Equals(TrueOrFalse.True))
+					else if (IsTag.Equals(TrueOrFalse.True))
 					{
 						writer.Write("<li{0} class=\"folder{1}\" depth=\"{2}\" ischild=\"{3}\" expanded=\"{4}\"{5}>{6}{7}{8}<span title='{9}'>{9}</span>{10}<ul{11}>"
 						, string.IsNullOrWhiteSpace(ID) ? "" : $" id=\"{ID}\""
