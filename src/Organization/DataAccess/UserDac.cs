@@ -251,7 +251,7 @@ namespace WelmeVex.Platform.Organization.DataAccess
 		public DataTable GetDisabledUsers()
 		{
 			SqlHelper helper = new SqlHelper(GetSqlConnectionString());
-			helper.SetCommand("Organization", CommandType.StoredProcedure);
+			helper.SetCommand("Organization_GetDisabledUsers", CommandType.StoredProcedure);
 			DataTable dt = helper.ExecuteForDataTable();
 			helper.CloseConnection();
 			return dt;

@@ -206,8 +206,8 @@ RETURNS SETOF organization_user_row LANGUAGE sql STABLE AS $$
     SELECT * FROM Organization_UserListOrdered(false, NULL, NULL, NULL, NULL) l WHERE l.MailAddress <> ''
 $$;
 
--- The disabled users (UserDac.GetDisabledUsers calls the function by this name).
-CREATE OR REPLACE FUNCTION Organization()
+-- The disabled users (UserDac.GetDisabledUsers).
+CREATE OR REPLACE FUNCTION Organization_GetDisabledUsers()
 RETURNS SETOF organization_user_row LANGUAGE sql STABLE AS $$
     SELECT * FROM Organization_UserListOrdered(true, NULL, NULL, NULL, NULL) l WHERE NOT l.Enabled
 $$;
