@@ -21,7 +21,7 @@ namespace WelmeVex.Platform.Utility
             }
             else
             {
-                return Context.Request.Host.Host.ToLower().IndexOf("localhost") > -1;
+                return Context.Connection.RemoteIpAddress != null && System.Net.IPAddress.IsLoopback(Context.Connection.RemoteIpAddress);
             }
         }
     }
