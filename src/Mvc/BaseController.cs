@@ -172,9 +172,10 @@ namespace WelmeVex.Platform.Mvc
                 AuthorityBiz authoritybiz = new AuthorityBiz();
                 UserBiz _UserBiz = new UserBiz();
 
-                // Only the user's first department is used; a user with no department throws and
-                // gets false.
-                int DepartNo = _UserBiz.GetUser(userInfoHelper.UserNo).Belongs[0].DepartNo;
+                // Only the user's first department is used; a user with no department is checked
+                // by user alone.
+                var belongs = _UserBiz.GetUser(userInfoHelper.UserNo).Belongs;
+                int DepartNo = belongs.Count > 0 ? belongs[0].DepartNo : 0;
 
                 return authoritybiz.GetModuleAccessrestriction(applicationNo, userInfoHelper.UserNo, DepartNo);
             }
