@@ -57,7 +57,8 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                     // The limit of 2 keeps colons inside the value, so "background:url(a:b)"
                     // splits only at the first colon.
                     var mSplit = mStyleAttr.Split(":", 2, StringSplitOptions.RemoveEmptyEntries);
-                    Style[mSplit[0]] = mSplit[1];
+                    if (mSplit.Length == 2)
+                        Style[mSplit[0]] = mSplit[1];
                 }
             }
 

@@ -61,7 +61,8 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
                     // The limit of 2 keeps any later colon in the value, as in
                     // "background:url(x:y)".
                     var mSplit = mStyleAttr.Split(":", 2, StringSplitOptions.RemoveEmptyEntries);
-                    Style[mSplit[0]] = mSplit[1];
+                    if (mSplit.Length == 2)
+                        Style[mSplit[0]] = mSplit[1];
                 }
             }
 
