@@ -87,7 +87,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
             this.ViewContext.ViewData[ViewContextKey_RadioButtonList] = this;
             this.ViewContext.ViewData[ViewContextKey_RadioButtonListCurrentIndexItem] = 0;//index
-            writer.Write(InnerHtml.GetContent(encoder));
+            writer.Write(InnerHtml?.GetContent(encoder));
 
             foreach (var li in Items)
             {
