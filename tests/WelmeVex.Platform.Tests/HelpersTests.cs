@@ -44,7 +44,7 @@ namespace WelmeVex.Platform.Tests
             return path;
         }
 
-        #region G1 LogHelper
+        #region LogHelper
 
         [Fact]
         public void LogHelper_writes_every_form_under_its_Log_folder_in_a_request()
@@ -100,7 +100,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G2 Encryption
+        #region Encryption
 
         [Fact]
         public void Encryption_round_trips_sign_in_values_and_hashes()
@@ -130,7 +130,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G3 StringHelper, StringGroupInfo
+        #region StringHelper, StringGroupInfo
 
         [Fact]
         public void StringHelper_reads_the_Main_strings_the_platform_asks_for()
@@ -221,7 +221,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G4 TimeZoneHelper, TimeZoneInfoEx
+        #region TimeZoneHelper, TimeZoneInfoEx
 
         [Fact]
         public void TimeZoneHelper_maps_offsets_and_ids_on_this_machine()
@@ -248,7 +248,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G5 StringUtility, UnitConvert, GeoMath, MapperHelper, MimeType
+        #region StringUtility, UnitConvert, GeoMath, MapperHelper, MimeType
 
         public class MappedRow
         {
@@ -314,7 +314,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G6 NetworkUtility
+        #region NetworkUtility
 
         [Fact]
         public void NetworkUtility_checks_addresses_and_resolves_this_machine()
@@ -330,7 +330,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G7 ImageCompressorBiz
+        #region ImageCompressorBiz
 
         [Fact]
         public void ImageCompressorBiz_compresses_a_png_and_a_jpeg()
@@ -371,7 +371,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G8 CacheStore, CoreMemoryCache
+        #region CacheStore, CoreMemoryCache
 
         [Fact]
         public void CacheStore_and_CoreMemoryCache_keep_values_by_key()
@@ -396,7 +396,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region G9 SqlHelper_WelmeVex, DataSet_WelmeVex
+        #region SqlHelper_WelmeVex, DataSet_WelmeVex
 
         private static void MakeFunctions()
         {

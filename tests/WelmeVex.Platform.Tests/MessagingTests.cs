@@ -35,7 +35,7 @@ namespace WelmeVex.Platform.Tests
             mFixture = fixture;
         }
 
-        #region F1 Notifications
+        #region Notifications
 
         [Fact]
         public void PC_pop_up_reaches_the_relay_and_user_status_and_chat_reset_follow()
@@ -119,7 +119,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region F2 Scheduled notifications
+        #region Scheduled notifications
 
         [Fact]
         public void Scheduled_notification_with_alarm_is_stored_and_deleted()
@@ -150,7 +150,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region F3 Mail queue
+        #region Mail queue
 
         [Fact]
         public void SendMail_in_each_form_queues_a_row_in_the_mail_centre()
@@ -190,7 +190,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region F4 Mailplug, F5 Flow, F6 TORLAVEL
+        #region Mailplug, Flow, TORLAVEL
 
         [Fact]
         public void Mailplug_sync_SSO_webhook_count_and_list_reach_the_mail_service()
@@ -256,7 +256,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region F7 OpenAI
+        #region OpenAI
 
         [Fact]
         public void OpenAI_answers_each_request_and_stores_summary_and_qna_rows()
@@ -282,7 +282,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region F8 HTTP helpers
+        #region HTTP helpers
 
         [Fact]
         public void HTTP_helpers_return_what_the_server_answered()

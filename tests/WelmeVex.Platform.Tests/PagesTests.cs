@@ -17,7 +17,7 @@ using Xunit;
 namespace WelmeVex.Platform.Tests
 {
     /// <summary>
-    /// The example pages of web/ (E1 to E11), requested through the program.
+    /// The example pages of web/, requested through the program.
     /// </summary>
     [Collection("web")]
     public class PagesTests

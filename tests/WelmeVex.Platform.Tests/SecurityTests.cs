@@ -49,7 +49,7 @@ namespace WelmeVex.Platform.Tests
             ModDate = DateTime.Now, ParentNo = parentNo, Name_Default = name, Name_EN = name + " EN", ShortName = "", Enabled = true
         }));
 
-        #region B1 sign-in state
+        #region Sign-in state
 
         [Fact]
         public void Login_is_read_back_on_the_next_request_and_logout_ends_it()
@@ -172,7 +172,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B2 password check
+        #region Password check
 
         [Fact]
         public void Password_check_tells_right_wrong_unknown_and_disabled_apart()
@@ -233,7 +233,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B3 sessions
+        #region Sessions
 
         [Fact]
         public void PC_and_mobile_sessions_are_inserted_found_and_deleted()
@@ -260,7 +260,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B4 failed logins
+        #region Failed logins
 
         [Fact]
         public void Failed_logins_are_counted_listed_and_logged()
@@ -282,7 +282,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B5 one-time passcodes
+        #region One-time passcodes
 
         [Fact]
         public void OTP_number_passes_only_while_unexpired_and_equal()
@@ -331,7 +331,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B6 IP filters
+        #region IP filters
 
         [Fact]
         public void Site_IP_filter_denies_and_allows_by_the_first_match_in_sort_order()
@@ -407,7 +407,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B7 logs
+        #region Logs
 
         [Fact]
         public void Login_and_access_logs_are_listed_and_paged()
@@ -435,7 +435,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B8 site and custom-organisation permissions
+        #region Site and custom-organisation permissions
 
         [Fact]
         public void Site_and_custom_org_permissions_are_set_and_read()
@@ -459,7 +459,7 @@ namespace WelmeVex.Platform.Tests
 
         #endregion
 
-        #region B9 module permissions and access restrictions
+        #region Module permissions and access restrictions
 
         [Fact]
         public void Module_permission_is_granted_to_a_user_or_department_and_refused_otherwise()
