@@ -292,19 +292,19 @@ namespace WelmeVex.Platform.Center.Business
             {
                 // Type 0 omits the type and lunar fields; types 1 and 2 carry lunar and
                 // substitution; type 4 carries only the date.
-                if (holiday.HolidayType == 0)
+                if (holiday.HolidayType == HolidayType.SaturdayAndSunday)
                 {
                     stringBuilder.AppendFormat("{0}/{1}/{2}\n", holiday.HolidayDate, holiday.Title, holiday.Description);
                 }
-                else if (holiday.HolidayType == 1)
+                else if (holiday.HolidayType == HolidayType.EveryYear)
                 {
                     stringBuilder.AppendFormat("{0},{1},{2},{3}/{4}/{5}\n", holiday.HolidayType, holiday.HolidayDate, holiday.Lunar, holiday.Substitution, holiday.Title, holiday.Description);
                 }
-                else if (holiday.HolidayType == 2)
+                else if (holiday.HolidayType == HolidayType.SpecifiedDay)
                 {
                     stringBuilder.AppendFormat("{0},{1},{2},{3}/{4}/{5}\n", holiday.HolidayType, holiday.HolidayDate, holiday.Lunar, holiday.Substitution, holiday.Title, holiday.Description);
                 }
-                else if (holiday.HolidayType == 4)
+                else if (holiday.HolidayType == HolidayType.AlternativeWork)
                 {
                     stringBuilder.AppendFormat("{0},{1}/{2}/{3}\n", holiday.HolidayType, holiday.HolidayDate, holiday.Title, holiday.Description);
                 }

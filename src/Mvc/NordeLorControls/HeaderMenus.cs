@@ -203,7 +203,7 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
                 continue;
             }
 
-            if (application.Status == 0) {
+            if (application.Status == Center.ApplicationStatus.None) {
                 continue;
             }
 
@@ -496,7 +496,7 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
                 continue;
             }
 
-            if (application.Status == 0) {
+            if (application.Status == Center.ApplicationStatus.None) {
                 continue;
             }
 
@@ -713,7 +713,7 @@ public class HeaderMenus : TagHelper, IHtmlContent, IResetHtmlContent, IDefaultA
                 continue;
             }
 
-            if (application.Status == 0) {
+            if (application.Status == Center.ApplicationStatus.None) {
                 continue;
             }
 
