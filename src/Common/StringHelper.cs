@@ -297,15 +297,14 @@ namespace WelmeVex.Platform.Common
             return projectCode;
         }
         /// <summary>
-        /// Returns "fa-list-alt" only if the lookup throws; a missing Main entry yields the id
-        /// "&lt;code&gt;_Icons".
+        /// Returns "fa-list-alt" when Main has no "&lt;code&gt;_Icons" entry or the lookup throws.
         /// </summary>
         public string GetModuleTitle_Icons(string projectCode)
         {
             string ResultData = "fa-list-alt";
             try
             {
-                ResultData = GetStringForMain(projectCode + "_Icons", "");
+                ResultData = GetStringForMain(projectCode + "_Icons", ResultData);
 
             }
             catch (Exception ex)
