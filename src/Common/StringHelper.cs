@@ -22,8 +22,8 @@ namespace WelmeVex.Platform.Common
             mLanguageCode = languageCode;
         }
         /// <summary>
-        /// Two callers missing the same code can both reach Add; the second throws on the duplicate
-        /// key and the callers below catch and log it.
+        /// The callers below check for the code and add it under the same lock, so each code is
+        /// loaded once; adding a code that is already there throws on the duplicate key.
         /// </summary>
         public static void AddStringInfo(string projectCode)
         {
