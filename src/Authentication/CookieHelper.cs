@@ -344,6 +344,10 @@ namespace WelmeVex.Platform.Authentication
             IResponseCookies responseCookies = HttpContextHelper.HttpContext.Response.Cookies;
             CookieOptions cookieOptions = new CookieOptions();
             cookieOptions.SameSite = SameSiteMode.Lax;
+            // The sign-in cookies (ckey, skey) are for the server alone; page scripts set their own
+            // time zone cookie.
+            cookieOptions.HttpOnly = name.StartsWith("ckey") || name.StartsWith("skey");
+            cookieOptions.Secure = HttpContextHelper.HttpContext.Request.IsHttps;
 
             if (isKeeping)
             {
@@ -360,6 +364,8 @@ namespace WelmeVex.Platform.Authentication
             IResponseCookies responseCookies = HttpContextHelper.HttpContext.Response.Cookies;
             CookieOptions cookieOptions = new CookieOptions();
             cookieOptions.SameSite = SameSiteMode.Lax;
+            cookieOptions.HttpOnly = true;
+            cookieOptions.Secure = HttpContextHelper.HttpContext.Request.IsHttps;
 
             if (isKeeping)
             {

@@ -66,6 +66,11 @@ namespace WelmeVex.Platform.Tests
             Assert.Equal("EN", current.LanguageCode);
             Assert.Equal(1, current.CompanyNo);
 
+            // The session and key cookies of a sign-in are kept from page scripts.
+            var login = mFixture.InRequest(context => UserInfoHelper.GetCurrent().Login(1, user.UserNo, user.UserID, "EN", false, false, ""), user.Cookies);
+            var written = Microsoft.Net.Http.Headers.SetCookieHeaderValue.ParseList(login.Response.Headers.SetCookie.ToArray());
+            Assert.All(new[] { "ckey3", "ckey4" }, name => Assert.True(written.Last(cookie => cookie.Name == name).HttpOnly));
+
             var context = mFixture.InRequest(context => UserInfoHelper.GetCurrent().Logout(), user.Cookies);
             Assert.False(CurrentOf(WebFixture.CookiesOf(context, user.Cookies)).IsAvailability);
             // The session went with the logout: the cookies of before no longer sign in either.
