@@ -62,9 +62,9 @@ namespace WelmeVex.Platform.Common
                 else
                 {
                     // When the file is not on disk, the same relative path from "Areas" onward is
-                    // fetched over HTTP from the current request's host, so this branch needs a
-                    // live HTTP context.
-                    string url = string.Format("{0}://{1}/{2}", HttpContextHelper.HttpContext.Request.Scheme, HttpContextHelper.HttpContext.Request.Host, filePath.Substring(filePath.IndexOf("Areas")).Replace(System.IO.Path.DirectorySeparatorChar, '/'));
+                    // fetched over HTTP from the site's main domain (AppSettings.MainDomain), never
+                    // from the host a request names, so this branch needs a live HTTP context.
+                    string url = string.Format("{0}://{1}/{2}", HttpContextHelper.HttpContext.Request.Scheme, AppSettings.MainDomain, filePath.Substring(filePath.IndexOf("Areas")).Replace(System.IO.Path.DirectorySeparatorChar, '/'));
 
                     xml.LoadXml(new WebClient().DownloadString(url));
                 }

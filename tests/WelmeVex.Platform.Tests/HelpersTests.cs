@@ -186,7 +186,7 @@ namespace WelmeVex.Platform.Tests
         }
 
         [Fact]
-        public void StringGroupInfo_downloads_a_missing_file_from_the_request_host_under_Areas()
+        public void StringGroupInfo_downloads_a_missing_file_from_the_main_domain_under_Areas()
         {
             string code = "Helpers" + Guid.NewGuid().ToString("N");
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -207,12 +207,22 @@ namespace WelmeVex.Platform.Tests
             });
 
             StringGroupInfo group = null;
-            mFixture.InRequest(context =>
+            var mainDomain = typeof(AppSettings).GetProperty(nameof(AppSettings.MainDomain));
+            string before = AppSettings.MainDomain;
+            mainDomain.SetValue(null, "127.0.0.1:" + port);
+            try
             {
-                context.Request.Scheme = "http";
-                context.Request.Host = new Microsoft.AspNetCore.Http.HostString("127.0.0.1", port);
-                group = new StringGroupInfo(Path.Combine(FolderPaths.WebRootPath, "Areas", code, "Resource", "Strings.xml"));
-            });
+                // The request itself names another host, as a company's own domain does.
+                mFixture.InRequest(context =>
+                {
+                    context.Request.Scheme = "http";
+                    group = new StringGroupInfo(Path.Combine(FolderPaths.WebRootPath, "Areas", code, "Resource", "Strings.xml"));
+                });
+            }
+            finally
+            {
+                mainDomain.SetValue(null, before);
+            }
 
             Assert.True(serve.Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal("/Areas/" + code + "/Resource/Strings.xml", askedPath);
