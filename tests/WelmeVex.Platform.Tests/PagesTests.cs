@@ -159,12 +159,27 @@ namespace WelmeVex.Platform.Tests
         public async Task E5_RepeaterAndTableBindUsersOfTheDepartment()
         {
             SignedInUser user = fixture.CreateSignedInUser("EN");
+            // A second member with no mail address, listed after the first, whose mail is the title.
+            string mail = user.UserID + "@example.invalid";
+            WebFixture.Sql(ConnectionStrings.WelmeVex_Company, "UPDATE Organization_Users SET MailAddress = @mail WHERE UserNo = @userno", ("mail", mail), ("userno", user.UserNo));
+            fixture.InRequest(context =>
+            {
+                var userBiz = new WelmeVex.Platform.Organization.Business.UserBiz();
+                int second = userBiz.InsertUser(new WelmeVex.Platform.Organization.DataModel.User
+                {
+                    ModDate = DateTime.Now, UserID = user.UserID + "_2", Password = "pw", Name_Default = "Zeta", Name_EN = "Zeta", Name_CH = "", Name_JP = "", Name_VN = "",
+                    MailAddress = "", CellPhone = "", CompanyPhone = "", ExtensionNumber = "", Photo = "", EntranceDate = DateTime.Today, BirthDate = DateTime.Today, Enabled = true
+                });
+                userBiz.InsertBelongToDepartment(new WelmeVex.Platform.Organization.DataModel.BelongToDepartment { UserNo = second, DepartNo = user.DepartNo });
+            });
             string body = (await Send("GET", "/UI/Main/Default", user)).Body;
 
             string name = null;
             fixture.InRequest(context => name = new WelmeVex.Platform.Organization.Business.UserBiz().GetUser(user.UserNo).Name);
             Assert.Contains("<div class=\"user\"><span id=\"lblUserName\" style=\"\">" + name + "</span></div>", body);
             Assert.Contains("<td>" + user.UserID + "</td>", body);
+            Assert.Contains("<td title=\"" + mail + "\">" + mail + "</td>", body);
+            Assert.Matches("<td>" + user.UserID + "_2</td>\\s*<td>Zeta</td>\\s*<td></td>", body);
             Assert.DoesNotContain("No users", body);
         }
 
@@ -179,7 +194,8 @@ namespace WelmeVex.Platform.Tests
                 "<form id=\"mainForm\" runat=\"server\" method=\"POST\">",
                 "<div id=\"bz_pagetitle\">", "class=\"bz_contenttitle\"", "<div id=\"bz_detailtitle\">",
                 "<select id=\"ddlColor\" name=\"ddlColor\"", "<input name=\"rblSize\" id=\"rblSize_0\" type=\"radio\" value=\"S\"/>",
-                "<a name=\"lnkHome\" id=\"lnkHome\"  href=\"/UI/Main/Default\">Home</a>", "<div id=\"pnlBox\" style=\"\" class=\"box\">Panel content</div>",
+                "<a name=\"lnkHome\" id=\"lnkHome\"  href=\"/UI/Main/Default\">Home &amp; help</a>", "<div id=\"pnlBox\" style=\"\" class=\"box\">Panel content</div>",
+                "<li id=\"liHtml\" mode=\"\" style=\"color:red;\"",
                 "<input type=\"submit\" name=\"btnSave\" id=\"btnSave\" value=\"Save\" />", "<span class='hb-c'>Mobile</span>",
                 "<span id=\"spnHtml\">Span from code</span>", "<input id=\"txtHtml\" type=\"text\" style=\"\" value=\"Html text\" />",
                 "<textarea id=\"taHtml\" style=\"\">Text area</textarea>", "<th id=\"thHtml\" >Head</th>",

@@ -98,7 +98,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 			if (ImageUrl != null)
 				writer.Write("><img title =\"{0}\" alt=\"{0}\" src=\"{0}\"></a>", encoder.Encode(ImageUrl));
 			else
-				writer.Write(">{0}</a>", Text);
+				writer.Write(">{0}</a>", encoder.Encode(Text ?? string.Empty));
 		}
 		#endregion
 	}

@@ -116,6 +116,7 @@ namespace WelmeVex.Platform.Mvc.HtmlControls
             {
                 writer.Write(" class=\"{0}\"", encoder.Encode(CssClass));
             }
+            Style.WriteTo(writer, encoder);
             Attributes.WriteTo(writer, encoder);
             writer.Write(">");
             // Child content is normally non-null, so Controls are written only when it is null.

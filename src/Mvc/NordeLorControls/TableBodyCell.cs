@@ -161,8 +161,8 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
                     this.TitleDataColumn = Control.TitleDataColumn;
                 }
 
-                // The override's attribute collection replaces this one as a whole. Attributes
-                // added later in WriteTo are written into that shared collection.
+                // The override's attribute collection replaces this one as a whole. WriteTo
+                // copies it for each row, so the override itself is never written into.
                 this.Attributes = Control.Attributes;
             }
 
@@ -189,6 +189,11 @@ namespace WelmeVex.Platform.Mvc.NordeLorControls
             // This is the current row's data item. Members are read from it by name through
             // reflection, public instance property first and then public field.
             dynamic View_TableSource = ViewContext.ViewData["_welmevex_platform_table_row_data_source_"];
+
+            // Every row writes its values into its own copy of the cell's attributes, so a value
+            // one row leaves unset (a null column, an empty title) is not the previous row's.
+            HtmlControls.HtmlAttributes Attributes = new HtmlControls.HtmlAttributes();
+            Attributes.Combine(this.Attributes);
 
             Type View_TableSource_Type = View_TableSource.GetType();
 
