@@ -17,17 +17,17 @@ namespace WelmeVex.Platform.Configuration
         public static string SecurityKey { get; private set; } // 암호화 키
 
         /// <summary>
-        /// If resolving an entry throws, for example when decryption fails, that connection string
-        /// keeps its previous value, which is null on first load.
+        /// If resolving an entry throws, for example when decryption fails, the start stops with
+        /// an error that names the entry.
         /// </summary>
         public static void Build(IConfigurationRoot configuration)
         {
-            try { WelmeVex_Center = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_Center"], configuration); } catch (Exception e) { }
-            try { WelmeVex_Company = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_Company"], configuration); } catch (Exception e) { }
-            try { WelmeVex_NewCompany = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_NewCompany"], configuration); } catch (Exception e) { }
-            try { WelmeVex_MailCenter = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_MailCenter"], configuration); } catch (Exception e) { }
-            try { WelmeVex_NotificationService = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_NotificationService"], configuration); } catch (Exception e) { }
-            try { ERP_Connection = ConnectionString_Security(configuration["ConnectionStrings:ERP_Connection"], configuration); } catch (Exception e) { }
+            try { WelmeVex_Center = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_Center"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:WelmeVex_Center could not be read with the SecurityKey.", e); }
+            try { WelmeVex_Company = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_Company"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:WelmeVex_Company could not be read with the SecurityKey.", e); }
+            try { WelmeVex_NewCompany = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_NewCompany"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:WelmeVex_NewCompany could not be read with the SecurityKey.", e); }
+            try { WelmeVex_MailCenter = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_MailCenter"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:WelmeVex_MailCenter could not be read with the SecurityKey.", e); }
+            try { WelmeVex_NotificationService = ConnectionString_Security(configuration["ConnectionStrings:WelmeVex_NotificationService"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:WelmeVex_NotificationService could not be read with the SecurityKey.", e); }
+            try { ERP_Connection = ConnectionString_Security(configuration["ConnectionStrings:ERP_Connection"], configuration); } catch (Exception e) { throw new InvalidOperationException("ConnectionStrings:ERP_Connection could not be read with the SecurityKey.", e); }
         }
         /// <summary>
         /// Re-reads SecurityKey on every call. When the key is non-empty, the stored value is

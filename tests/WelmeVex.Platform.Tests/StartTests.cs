@@ -109,6 +109,14 @@ namespace WelmeVex.Platform.Tests
 
             Assert.Equal(plain, ConnectionStrings.ConnectionString_Security(Encryption.AesEncrypt(key, plain), encrypted));
             Assert.Equal(plain, ConnectionStrings.ConnectionString_Security(plain, unencrypted));
+
+            // A stored value that the key cannot read stops the start, naming the entry.
+            var unreadable = new ConfigurationBuilder().AddInMemoryCollection(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["ConnectionStrings:SecurityKey"] = key,
+                ["ConnectionStrings:WelmeVex_Center"] = plain,
+            }).Build();
+            Assert.Contains("WelmeVex_Center", Assert.Throws<System.InvalidOperationException>(() => ConnectionStrings.Build(unreadable)).Message);
         }
 
         [Fact]
