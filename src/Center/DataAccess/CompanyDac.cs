@@ -398,8 +398,7 @@ namespace WelmeVex.Platform.Center.DataAccess
 		}
 
         /// <summary>
-        /// Queries the same procedure as GetCompaniesByUserNo but leaves the connection to the
-        /// helper, with no CloseConnection call.
+        /// Queries the same procedure as GetCompaniesByUserNo.
         /// </summary>
         public DataTable GetCompanyByUserNo(int userNo)
         {
@@ -408,12 +407,13 @@ namespace WelmeVex.Platform.Center.DataAccess
 			oSqlHelper.SetCommand("GetCompaniesByUserNo", CommandType.StoredProcedure);
 			oSqlHelper.AddParamWithValue("@UserNo", userNo);
 
-			return oSqlHelper.ExecuteForDataTable();
+			DataTable oResult = oSqlHelper.ExecuteForDataTable();
+
+			oSqlHelper.CloseConnection();
+
+			return oResult;
 		}
 
-        /// <summary>
-        /// Leaves the connection open, like GetCompanyByUserNo.
-        /// </summary>
         public DataTable GetUser(int userNo, string UserID)
         {
             SqlHelper oSqlHelper = new SqlHelper(ConnectionStrings.WelmeVex_Center);
@@ -423,12 +423,15 @@ namespace WelmeVex.Platform.Center.DataAccess
 			oSqlHelper.AddParamWithValue("@UserNo", userNo);
 			oSqlHelper.AddParamWithValue("@UserID", UserID);
 
-			return oSqlHelper.ExecuteForDataTable();
+			DataTable oResult = oSqlHelper.ExecuteForDataTable();
+
+			oSqlHelper.CloseConnection();
+
+			return oResult;
 		}
 
 		/// <summary>
-		/// Adds a user straight into a company database given by connectionString; the connection
-		/// is not closed here.
+		/// Adds a user straight into a company database given by connectionString.
 		/// </summary>
 		public bool InsertUser(string connectionString, int modUserNo, string userId, string pass, string name, string nameEn, string email
 			, string cellPhone)
@@ -463,7 +466,11 @@ namespace WelmeVex.Platform.Center.DataAccess
 
 			// ExecuteQuery gives 0 when the call fails; a PostgreSQL function call that succeeds
 			// reports -1 rather than a row count.
-			return oSqlHelper.ExecuteQuery() != 0;
+			bool oResult = oSqlHelper.ExecuteQuery() != 0;
+
+			oSqlHelper.CloseConnection();
+
+			return oResult;
 		}
 	}
 }
