@@ -56,6 +56,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 
 			// Add throws if a second trigger runs in the same context items.
 			context.Items.Add("_welmevex_platform_update_panel_trigger", this);
+			panel.AsyncPostBackTrigger = this;
 
 			return base.ProcessAsync(context, output);
 		}

@@ -36,7 +36,7 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
 		[HtmlAttributeName("CssClass")]
 		public string CssClass { get; set; }
 
-		public AsyncPostBackTrigger AsyncPostBackTrigger { get; private set; }
+		public AsyncPostBackTrigger AsyncPostBackTrigger { get; internal set; }
 
 		public void ResetHtmlContent()
 		{
@@ -78,8 +78,8 @@ namespace WelmeVex.Platform.Mvc.DotNetControls
             context.Items["_welmevex_platform_update_panel_"] = this;
 
             this.InnerHtml = output.GetChildContentAsync().Result;
-			// Read after the children have rendered, since only they can place the trigger in the
-			// context items.
+			// Read after the children have rendered; a trigger nested in Triggers writes only to
+			// its own copy of the context items, so it also sets itself on the panel.
 			if (context.Items.ContainsKey("_welmevex_platform_update_panel_trigger"))
 			{
 				this.AsyncPostBackTrigger = (AsyncPostBackTrigger)context.Items["_welmevex_platform_update_panel_trigger"];
